@@ -1,0 +1,6 @@
+namespace ru.alvivex.multiplayer_cars.Level.Bullets
+{
+    public class Shield: Bullet
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using ru.alvivex.multiplayer_cars.Managers.Analytics;
+using ru.alvivex.multiplayer_cars.Utils;
+
+namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
+{
+	public class StopSlowMotionStep : BaseTutorialStep
+	{
+		public override void Start()
+		{
+			SingletonBehaviour<GameManager>.instance.SlowMotion.DisableSlowMotion();
+			Stop();
+		}
+	}
+}

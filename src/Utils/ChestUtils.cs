@@ -1,0 +1,19 @@
+using System.Linq;
+using ru.alvivex.multiplayer_cars.Data.Static.Chest;
+using ru.alvivex.multiplayer_cars.Managers;
+
+
+namespace ru.alvivex.multiplayer_cars.Utils
+{
+    public class ChestUtils
+    {
+        public static string GetFirstItemDescription(ChestStaticData chest)
+        {
+            ChestPartItem item = chest.ConstantReward.First();
+            var resource = SingletonBehaviour<GameManager>.instance.Static.GetResourceByIdent(item.Ident);
+            return item.StringAmount + resource.Name;
+        }
+    }
+
+    
+}

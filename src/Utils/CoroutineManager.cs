@@ -1,0 +1,6 @@
+namespace ru.alvivex.multiplayer_cars.Utils
+{
+    public class CoroutineManager : SingletonBehaviour<CoroutineManager>
+    {
+    }
+}
