@@ -218,9 +218,9 @@ namespace ru.alvivex.multiplayer_cars.Managers
             userItemData.Type = chestPartItem.Type;
             userItemData.Ident = chestPartItem.Ident;
 
-            // The integer overload of Random.Range excludes the maximum, so MaxAmount itself is
-            // returned only when it equals MinAmount.
-            userItemData.Amount = Random.Range(chestPartItem.MinAmount, chestPartItem.MaxAmount);
+            // The integer overload of Random.Range excludes the maximum, so MaxAmount + 1 keeps
+            // MaxAmount itself among the results.
+            userItemData.Amount = Random.Range(chestPartItem.MinAmount, chestPartItem.MaxAmount + 1);
 
             result.Add(userItemData);
         }

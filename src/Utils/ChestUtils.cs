@@ -5,9 +5,9 @@ using ru.alvivex.multiplayer_cars.Managers;
 
 namespace ru.alvivex.multiplayer_cars.Utils
 {
-    public class ChestUtils
+    public static class ChestUtils
     {
-        public static string GetFirstItemDescription(ChestStaticData chest)
+        public static string GetFirstItemDescription(this ChestStaticData chest)
         {
             ChestPartItem item = chest.ConstantReward.First();
             var resource = SingletonBehaviour<GameManager>.instance.Static.GetResourceByIdent(item.Ident);

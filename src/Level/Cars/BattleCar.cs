@@ -7,7 +7,7 @@ using ru.alvivex.multiplayer_cars.Utils;
 using UnityEngine;
 using UnityEngine.Events;
 using static ru.alvivex.multiplayer_cars.Data.Static.WeaponStaticData;
-using WeaponPositions = System.Collections.Generic.Dictionary<ru.alvivex.multiplayer_cars.Data.Static.WeaponStaticData.WeaponPosition, UnityEngine.Transform>;
+using WeaponPositions = System.Collections.Generic.Dictionary<ru.alvivex.multiplayer_cars.Level.Cars.WeaponPosition, UnityEngine.Transform>;
 
 namespace ru.alvivex.multiplayer_cars.Level.Cars {
     public class WeaponChangedEvent : UnityEvent<WeaponStaticData> { }

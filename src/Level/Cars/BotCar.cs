@@ -8,7 +8,7 @@ using static ru.alvivex.multiplayer_cars.Utils.Vector3Utils;
 using System.Linq;
 using UnityEngine.AI;
 using ru.alvivex.multiplayer_cars.Utils;
-using k;
+using Layers = ru.alvivex.multiplayer_cars.Level.Cars.Utils.Layers;
 
 namespace ru.alvivex.multiplayer_cars.Level.Cars {
     public class BotCarEnabledChanged : UnityEvent<BotType> { }

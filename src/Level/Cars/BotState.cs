@@ -1,7 +1,4 @@
 using System;
-using ru.alvivex.multiplayer_cars.Level.Actors;
-using ru.alvivex.multiplayer_cars.Level.Actors.Ship;
-using Photon.Pun;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -24,7 +24,7 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars
         {
             _health = gameObject.GetComponent<Health>();
             _health.OnDamaged.AddListener(OnDamaged);
-            _layer = k.Layers.onlyIncluding(9, 10);
+            _layer = Utils.Layers.onlyIncluding(9, 10);
         }
 
         public void Init()

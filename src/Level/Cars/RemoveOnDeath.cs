@@ -1,4 +1,3 @@
-using ru.alvivex.multiplayer_cars.Data.Static.GameParams;
 using ru.alvivex.multiplayer_cars.Managers;
 using ru.alvivex.multiplayer_cars.Utils;
 using UnityEngine;

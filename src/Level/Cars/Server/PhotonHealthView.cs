@@ -36,7 +36,7 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars.Server
         {
             // Отключаем отсылку при изменении что бы предотвратить отсылку
             _health.OnHealed.RemoveListener(OnHealEvent);
-            _health.OnDamage(deltaHealth);
+            _health.OnHeal(deltaHealth);
             // Востанавливаем, меняем значение и обратно не получаем событие, так как после выхода с рпц будет наша очередь меняться
             _health.OnHealed.AddListener(OnHealEvent);
         }

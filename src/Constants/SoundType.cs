@@ -1,0 +1,7 @@
+namespace ru.alvivex.multiplayer_cars.Constants
+{
+    public enum SoundType
+    {
+        ButtonClick
+    }
+}

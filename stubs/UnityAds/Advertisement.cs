@@ -1,0 +1,74 @@
+// Stand-in for Unity Ads, classic API (UnityEngine.Advertisements): an ad is ready once initialized; a shown ad finishes on the next frame.
+using System.Collections.Generic;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult
+    {
+        Failed,
+        Skipped,
+        Finished
+    }
+
+    public class ShowOptions
+    {
+        public System.Action<ShowResult> resultCallback { get; set; }
+    }
+
+    public static class Advertisement
+    {
+        private static readonly List<System.Action> _nextFrame = new List<System.Action>();
+
+        static Advertisement()
+        {
+            Host.Frame += () =>
+            {
+                System.Action[] due = _nextFrame.ToArray();
+                _nextFrame.Clear();
+                foreach (System.Action action in due)
+                {
+                    try
+                    {
+                        action();
+                    }
+                    catch (System.Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
+                }
+            };
+            Host.Resetting += () =>
+            {
+                _initialized = false;
+                _nextFrame.Clear();
+            };
+        }
+
+        private static bool _initialized;
+
+        public static void Initialize(string gameId, bool testMode)
+        {
+            Debug.Log("UnityAds: Initialize gameId=" + gameId + " testMode=" + testMode);
+            _initialized = true;
+        }
+
+        public static bool IsReady(string placementId)
+        {
+            return _initialized;
+        }
+
+        public static void Show(string placementId, ShowOptions showOptions)
+        {
+            ShowResult result = IsReady(placementId) ? ShowResult.Finished : ShowResult.Failed;
+            Debug.Log("UnityAds: Show " + placementId);
+            _nextFrame.Add(() =>
+            {
+                Debug.Log("UnityAds: " + placementId + " " + result);
+                if (showOptions != null && showOptions.resultCallback != null)
+                {
+                    showOptions.resultCallback(result);
+                }
+            });
+        }
+    }
+}

@@ -1,0 +1,24 @@
+// Stand-in for Unity's UnityEngine.Assertions (AssertionException) and UnityEngine.Assertions.Comparers
+// (FloatComparer) (engine stand-in).
+namespace UnityEngine.Assertions
+{
+    public class AssertionException : System.Exception
+    {
+        public AssertionException(string message, string userMessage) : base(userMessage == null ? message : message + "\n" + userMessage)
+        {
+        }
+    }
+}
+
+namespace UnityEngine.Assertions.Comparers
+{
+    public class FloatComparer
+    {
+        public const float kEpsilon = 0.00001f;
+
+        public static bool AreEqual(float expected, float actual, float error)
+        {
+            return System.Math.Abs(actual - expected) <= error;
+        }
+    }
+}

@@ -1,0 +1,30 @@
+// Stand-in for Unity's UnityEngine.EventSystems pointer interfaces (engine stand-in): raised by Host.PointerDown/Up.
+namespace UnityEngine.EventSystems
+{
+    public class BaseEventData
+    {
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        internal PointerEventData()
+        {
+        }
+
+        public Vector2 position { get; set; }
+    }
+
+    public interface IEventSystemHandler
+    {
+    }
+
+    public interface IPointerDownHandler : IEventSystemHandler
+    {
+        void OnPointerDown(PointerEventData eventData);
+    }
+
+    public interface IPointerUpHandler : IEventSystemHandler
+    {
+        void OnPointerUp(PointerEventData eventData);
+    }
+}
