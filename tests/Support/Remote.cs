@@ -1,0 +1,43 @@
+using UnityEngine;
+
+namespace Tests.Support
+{
+    /// <summary>
+    /// Two machines in one process: the started game's room (or one made as the game makes it), and
+    /// copies of the owner's objects that another player owns, fed from PhotonNetwork.Outbox.
+    /// </summary>
+    public static class Remote
+    {
+        public static readonly PhotonPlayer Other = new PhotonPlayer(false, 2, "other");
+
+        /// <summary>In a room with the message queue running, as after the room's scene is loaded.</summary>
+        public static void EnterRoom()
+        {
+            if (!PhotonNetwork.inRoom)
+            {
+                PhotonNetwork.CreateRoom(null, new RoomOptions(), null);
+            }
+            PhotonNetwork.isMessageQueueRunning = true;
+        }
+
+        /// <summary>The prefab as another player's Instantiate makes it on this machine.</summary>
+        public static GameObject Copy(string prefab, int viewId)
+        {
+            GameObject copy = Object.Instantiate(Resources.Load<GameObject>(prefab));
+            PhotonView view = copy.GetPhotonView();
+            view.viewID = viewId;
+            view.ownerId = viewId / PhotonNetwork.MAX_VIEW_IDS;
+            return copy;
+        }
+
+        /// <summary>Plays every outbox item from index on the receiver, as sent by the other player.</summary>
+        public static void DeliverFrom(int index, GameObject receiver)
+        {
+            var items = PhotonNetwork.Outbox.GetRange(index, PhotonNetwork.Outbox.Count - index);
+            foreach (PhotonNetwork.OutboxItem item in items)
+            {
+                PhotonNetwork.Deliver(item, receiver.GetPhotonView(), Other);
+            }
+        }
+    }
+}
