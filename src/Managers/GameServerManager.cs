@@ -370,7 +370,12 @@ namespace ru.alvivex.multiplayer_cars.Managers
                 }
                 GameObject go = UnityEngine.Object.Instantiate(o, position, rotation) as GameObject;
 
-                PhotonView view = go.AddComponent<PhotonView>();
+                // The prefab's own view takes the ID; a second one would leave its scripts on a view without it.
+                PhotonView view = go.GetComponent<PhotonView>();
+                if (view == null)
+                {
+                    view = go.AddComponent<PhotonView>();
+                }
                 view.viewID = viewID;
                 view.instantiationData = instantiationData;
             }
