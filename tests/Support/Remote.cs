@@ -24,9 +24,7 @@ namespace Tests.Support
         public static GameObject Copy(string prefab, int viewId)
         {
             GameObject copy = Object.Instantiate(Resources.Load<GameObject>(prefab));
-            PhotonView view = copy.GetPhotonView();
-            view.viewID = viewId;
-            view.ownerId = viewId / PhotonNetwork.MAX_VIEW_IDS;
+            copy.GetPhotonView().viewID = viewId; // owned by player viewId / 1000
             return copy;
         }
 
