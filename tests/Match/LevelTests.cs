@@ -1,0 +1,42 @@
+using Cinemachine;
+using ru.alvivex.multiplayer_cars.Level.Cars;
+using ru.alvivex.multiplayer_cars.Utils;
+using Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Match
+{
+    public class LevelTests : Game
+    {
+        [Fact]
+        public void InTheRoomThePlayersCarIsSpawnedDrivenAndFollowed()
+        {
+            Level.Use();
+            Start(Level.Scenes).Dynamic.God.Name = "Ann";
+            GameObject car = Level.Play("City");
+            var level = Manager.CurrentLevel;
+            var user = Manager.Dynamic.God;
+
+            Vector3 at = car.transform.position;
+            Assert.InRange(at.x, -5, 5);
+            Assert.InRange(at.z, 25, 35);
+            Assert.Equal(0, at.y, 3);
+            Assert.True(Vector3.Angle(car.transform.forward, -car.transform.position) < 0.1f);
+            var data = car.GetComponent<CarData>();
+            Assert.True(data.IsGod);
+            Assert.Equal("Ann", data.UserName);
+            Assert.Equal(user.CurrentCarIdent, data.StaticIdent);
+            Assert.Equal(BotType.None, car.GetComponent<BotCar>().Type);
+            Assert.Equal(10, car.layer);
+            Assert.Equal(10, GameObjectUtils.FindDescendentTransform(car.transform, "Body").gameObject.layer);
+            Assert.Same(level.LevelInputManager, car.GetComponent<MoveableCar>().LevelInputManager);
+            Assert.True(level.LevelInputManager.enabled);
+            var cam = GameObjectUtils.FindDescendentTransformByPathOnRootTransform("MainVirtualCamera1").GetComponent<CinemachineVirtualCamera>();
+            Assert.Same(car.transform, cam.Follow);
+            Assert.Equal(1, user.Statistics.GamesStarted);
+            Assert.False(level.LevelInputManager.FireButton.gameObject.activeSelf);
+            AssertNoException();
+        }
+    }
+}
