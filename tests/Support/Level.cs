@@ -46,9 +46,9 @@ namespace Tests.Support
             Make("RotateButtons", ui).AddComponent<CanvasGroup>();
             Make("LeftButton", ui).AddComponent<TouchButton>();
             Make("RightButton", ui).AddComponent<TouchButton>();
-            GameObject board = Make("LeaderboardPanel", ui);
-            board.AddComponent<CanvasGroup>();
-            Make("LeaderboardText", board).AddComponent<TextMeshProUGUI>();
+            GameObject panel = Make("LeaderboardPanel", ui);
+            panel.AddComponent<CanvasGroup>();
+            Make("LeaderboardText", panel).AddComponent<TextMeshProUGUI>();
             foreach (string name in new[] { "MainVirtualCamera1", "MainVirtualCamera2" })
             {
                 GameObject cam = Make(name, null);
@@ -56,18 +56,27 @@ namespace Tests.Support
                 cam.AddComponent<CinemachineCameraShaker>();
             }
 
-            // As in the scene file: the fields are set before the object's scripts wake.
+            // As in the scene file: the fields are set before the object's scripts wake, and
+            // LevelManager comes last on the object, so it is gone last when the level unloads.
             GameObject level = Make("Level", null);
             level.SetActive(false);
+            var cameras = level.AddComponent<LevelCameraManager>();
+            var input = level.AddComponent<LevelInputManager>();
+            var cars = level.AddComponent<LevelCarsManager>();
+            var spawns = level.AddComponent<LevelCarSpawnsManager>();
+            var bots = level.AddComponent<LevelBotsManager>();
+            var score = level.AddComponent<LevelIncreaseScoreManager>();
+            var replay = level.AddComponent<LevelReplayManager>();
+            var board = level.AddComponent<LevelLeaderboardManager>();
             LevelManager manager = level.AddComponent<LevelManager>();
-            manager.LevelCameraManager = level.AddComponent<LevelCameraManager>();
-            manager.LevelInputManager = level.AddComponent<LevelInputManager>();
-            manager.LevelCarsManager = level.AddComponent<LevelCarsManager>();
-            manager.LevelCarSpawnsManager = level.AddComponent<LevelCarSpawnsManager>();
-            manager.LevelBotsManager = level.AddComponent<LevelBotsManager>();
-            manager.LevelIncreaseScoreManager = level.AddComponent<LevelIncreaseScoreManager>();
-            manager.LevelReplayManager = level.AddComponent<LevelReplayManager>();
-            manager.LevelLeaderboardManager = level.AddComponent<LevelLeaderboardManager>();
+            manager.LevelCameraManager = cameras;
+            manager.LevelInputManager = input;
+            manager.LevelCarsManager = cars;
+            manager.LevelCarSpawnsManager = spawns;
+            manager.LevelBotsManager = bots;
+            manager.LevelIncreaseScoreManager = score;
+            manager.LevelReplayManager = replay;
+            manager.LevelLeaderboardManager = board;
             level.SetActive(true);
 
             // The one car spawn: cars appear at x -5..5, y 0, z 25..35.
@@ -81,7 +90,7 @@ namespace Tests.Support
             GameObject boxes = Make("WeaponBoxSpawn", null);
             boxes.transform.position = WeaponBoxAt;
             boxes.SetActive(false);
-            boxes.AddComponent<PhotonView>();
+            boxes.AddComponent<PhotonView>().viewID = 1;
             boxes.AddComponent<NetworkSpawnableObject>().InstancePrefab = Resources.Load<GameObject>("Prefabs/Loot/WeaponBox");
             boxes.SetActive(true);
 
@@ -93,14 +102,27 @@ namespace Tests.Support
         }
 
         /// <summary>
-        /// From the main menu, a named game as its Play button starts it; runs until the player's
-        /// car is in the level and returns it.
+        /// From the main menu, a named game (or with null a random one) as its Play button starts
+        /// it; returns the player's car once it is in the level.
         /// </summary>
         public static GameObject Play(string scene)
         {
             Until(() => SceneManager.GetActiveScene().name == "MainMenu" && !Initiate.areWeFading);
-            GameManager.instance.Scenes.StartGame(scene);
-            Until(() => GameManager.instance.CurrentLevel && GameManager.instance.CurrentLevel.LevelCarsManager.GetGodCar());
+            if (scene == null)
+            {
+                GameManager.instance.Scenes.StartRandomGame();
+            }
+            else
+            {
+                GameManager.instance.Scenes.StartGame(scene);
+            }
+            return PlayerCar();
+        }
+
+        /// <summary>Runs until the level holds the player's car and returns it.</summary>
+        public static GameObject PlayerCar()
+        {
+            Until(() => GameManager.instance.CurrentLevel && GameManager.instance.CurrentLevel.LevelCarsManager.GetGodCar() && !Initiate.areWeFading);
             return GameManager.instance.CurrentLevel.LevelCarsManager.GetGodCar();
         }
 
