@@ -1,0 +1,117 @@
+using System.Linq;
+using ru.alvivex.multiplayer_cars.Level.Bullets;
+using ru.alvivex.multiplayer_cars.Level.Cars;
+using ru.alvivex.multiplayer_cars.Utils;
+using Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Match
+{
+    public class WeaponsTests : Game
+    {
+        static GameObject Body(GameObject car) => GameObjectUtils.FindDescendentTransform(car.transform, "Body").gameObject;
+
+        static GameObject[] Bots() =>
+            Manager.CurrentLevel.LevelCarsManager.GetAllCars().Where(c => !c.GetComponent<CarData>().IsGod).ToArray();
+
+        GameObject Play()
+        {
+            Level.Use();
+            Start(Level.Scenes);
+            GameObject car = Level.Play("City");
+            Host.Run(1.5f);
+            return car;
+        }
+
+        [Fact]
+        public void AWeaponBoxArmsTheCarAndTheFireButtonFiresItsBullets()
+        {
+            GameObject car = Play();
+            var fire = Manager.CurrentLevel.LevelInputManager.FireButton;
+            GameObject box = GameObjectUtils.FindDescendentTransformByPathOnRootTransform("WeaponBoxSpawn.WeaponBox(Clone)").gameObject;
+
+            Host.Trigger(box, Body(car));
+            var weapon = car.GetComponent<BattleCar>().CurrentWeaponData;
+            Assert.True(weapon.Wearable);
+            Assert.True(fire.gameObject.activeSelf);
+            Assert.False(box.activeSelf);
+
+            fire.onClick.Invoke();
+            Assert.False(fire.gameObject.activeSelf);
+            Host.Run(2);
+            Assert.Equal((int)weapon.BulletsCount, Object.FindObjectsOfType<Bullet>().Length);
+            Assert.Null(car.GetComponent<BattleCar>().CurrentWeaponData);
+            Host.Run(3);
+            Assert.True(box.activeSelf);
+            AssertNoException();
+        }
+
+        [Fact]
+        public void TheNewestWeaponWaitsItsTurnAndPlatformsAndMedalsGiveTheirs()
+        {
+            GameObject car = Play();
+            var battle = car.GetComponent<BattleCar>();
+            var data = Manager.Static;
+            battle.AddWeapon(data.GetWeaponByIdent("FireBallGun"));
+            battle.AddWeapon(data.GetWeaponByIdent("MineLayer"));
+            battle.AddWeapon(data.GetWeaponByIdent("RocketLauncher"));
+            Host.Trigger(GameObjectUtils.FindDescendentTransformByPathOnRootTransform("SpeedUpPlatform").gameObject, Body(car));
+            Assert.NotNull(GameObjectUtils.FindDescendentTransform(car.transform, "SpeedUp(Clone)"));
+            Assert.Equal("FireBallGun", battle.CurrentWeaponData.Ident);
+
+            battle.Fire();
+            Host.Run(1);
+            Assert.Equal("RocketLauncher", battle.CurrentWeaponData.Ident);
+            Assert.Null(GameObjectUtils.FindDescendentTransform(car.transform, "SpeedUp(Clone)"));
+
+            GameObject medal = Object.Instantiate(data.GameParams.GetMedalResourceData().Prefab);
+            Host.Trigger(medal, Body(car));
+            Host.Step();
+            Assert.Equal(1, car.GetComponent<CarData>().Medals);
+            Assert.False(medal);
+            AssertNoException();
+        }
+
+        [Theory]
+        [InlineData("FireBall")]
+        [InlineData("Mine")]
+        public void AnExplosionDamagesAndPushesTheOtherCarsInItsRadius(string ident)
+        {
+            Play();
+            GameObject owner = Bots()[0], target = Bots()[1];
+            owner.transform.position = new Vector3(0, 0, 0.5f);
+            target.transform.position = Vector3.zero;
+            var data = Manager.Static.GetBulletByIdent(ident);
+            GameObject bullet = Object.Instantiate(data.Prefab, new Vector3(0, 0, -0.5f), Quaternion.identity);
+            bullet.GetComponent<Bullet>().BulletStaticData = data;
+            bullet.GetComponent<Bullet>().Owner = owner;
+
+            Host.Collide(bullet, Body(target), Vector3.forward);
+            Host.Step();
+            Assert.Equal(100 - data.Damage, target.GetComponent<Health>().CurrentHealth);
+            Assert.NotEqual(Vector3.zero, target.GetComponentInChildren<Rigidbody>().velocity);
+            Assert.Equal(100, owner.GetComponent<Health>().CurrentHealth);
+            Assert.False(bullet);
+            AssertNoException();
+        }
+
+        [Fact]
+        public void ARocketTurnsTowardTheNearestOtherCar()
+        {
+            GameObject car = Play();
+            GameObject near = Bots()[0], far = Bots()[1];
+            car.transform.position = Vector3.zero;
+            near.transform.position = new Vector3(10, 0, 0);
+            far.transform.position = new Vector3(-12, 0, 0);
+            var data = Manager.Static.GetBulletByIdent("Rocket");
+            GameObject rocket = Object.Instantiate(data.Prefab, new Vector3(0, 0, 1), Quaternion.identity);
+            rocket.GetComponent<Bullet>().BulletStaticData = data;
+            rocket.GetComponent<Bullet>().Owner = car;
+
+            Host.Run(0.5f);
+            Assert.InRange(rocket.transform.forward.x, 0.1f, 1);
+            AssertNoException();
+        }
+    }
+}
