@@ -104,12 +104,12 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 
 
 		/// <summary>
-		/// Counts a kill for the player when a removed car was still alive and was last damaged by
+		/// Counts a kill for the player when a removed car had died and was last damaged by
 		/// the player's car.
 		/// </summary>
 		private void onCarRemoved(GameObject car) {
 			Health health = car.GetComponent<Health>();
-			if (health.IsAlive && health.LastDamageBy) {
+			if (!health.IsAlive && health.LastDamageBy) {
 				CarData otherCarData = health.LastDamageBy.GetComponent<CarData>();
 				if (otherCarData && otherCarData.IsGod) {
 					SingletonBehaviour<GameManager>.instance.Dynamic.God.Statistics.PlayersKilled++;
