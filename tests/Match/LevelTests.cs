@@ -1,7 +1,9 @@
+using System.Linq;
 using Cinemachine;
 using ru.alvivex.multiplayer_cars.Level.Cars;
 using ru.alvivex.multiplayer_cars.Utils;
 using Tests.Support;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -37,6 +39,33 @@ namespace Tests.Match
             Assert.Equal(1, user.Statistics.GamesStarted);
             Assert.False(level.LevelInputManager.FireButton.gameObject.activeSelf);
             AssertNoException();
+        }
+
+        [Fact]
+        public void TheLeaderboardListsTheTopThreeAndThePlayersRank()
+        {
+            Level.Use();
+            Start(Level.Scenes).Dynamic.God.Name = "Ann";
+            GameObject car = Level.Play("City");
+            Host.Run(2.5f);
+            var cars = Manager.CurrentLevel.LevelCarsManager.GetAllCars().ToArray();
+            var text = GameObjectUtils.FindDescendentTransformByPathOnRootTransform("GameUI.LeaderboardPanel.LeaderboardText").GetComponent<TMP_Text>();
+            string medal = Manager.Static.GameParams.GetMedalResourceData().Name;
+            string Row(int rank, GameObject c, string name) => $"<b>{rank}</b> {name}  {c.GetComponent<CarData>().Medals}{medal}\n";
+
+            int m = 5;
+            foreach (var bot in cars.Where(c => c != car))
+            {
+                bot.GetComponent<CarData>().AddMedals(m--);
+            }
+            var bots = cars.Where(c => c != car).OrderByDescending(c => c.GetComponent<CarData>().Medals).ToArray();
+            string top = string.Concat(bots.Select((b, i) => Row(i + 1, b, b.GetComponent<CarData>().UserName)));
+            Assert.Equal(top + "---\n" + Row(4, car, "<color=\"green\">Ann</color>"), text.text);
+
+            car.GetComponent<CarData>().AddMedals(6);
+            bots[2].GetComponent<CarData>().AddMedals(1);
+            Assert.StartsWith(Row(1, car, "<color=\"green\">Ann</color>") + Row(2, bots[0], bots[0].GetComponent<CarData>().UserName), text.text);
+            Assert.DoesNotContain("---", text.text);
         }
     }
 }
