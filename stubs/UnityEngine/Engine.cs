@@ -257,7 +257,7 @@ namespace UnityEngine
 
         internal static void Step()
         {
-            const float dt = 1f / 60f;
+            float dt = Host.FrameTime;
             Time.frameCount++;
             Time.UnscaledDelta = dt;
             Time.Unscaled += dt;
@@ -278,6 +278,8 @@ namespace UnityEngine
             RunCoroutines(false);
             Broadcast("LateUpdate", true);
             Host.RaiseFrame();
+            GUI.Shown.Clear();
+            Broadcast("OnGUI", true);
             RunCoroutines(true);
             RunDestroys();
             if (PendingScene != null)

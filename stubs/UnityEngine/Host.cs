@@ -12,6 +12,10 @@ namespace UnityEngine
         public static string ResourcesPath { get; set; } = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources");
         public static string PlayerPrefsPath { get; set; } = System.IO.Path.Combine(System.AppContext.BaseDirectory, "PlayerPrefs.json");
         public static List<string> Log { get; } = new List<string>();
+        // The real time of one frame (the device's frame rate); Reset puts back 1/60 s.
+        public static float FrameTime { get; set; } = 1f / 60f;
+        // What OnGUI drew (labels, text areas) in the last frame.
+        public static IReadOnlyList<string> Gui => GUI.Shown;
 
         // Clears all engine state (objects, scenes, time, input, log, reachability, resources and prefs caches), then raises Resetting.
         public static void Reset()
@@ -24,6 +28,8 @@ namespace UnityEngine
             Random.Generator = new System.Random(0);
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Application.targetFrameRate = -1;
+            FrameTime = 1f / 60f;
+            GUI.Shown.Clear();
             Log.Clear();
             Resetting?.Invoke();
         }
@@ -45,6 +51,7 @@ namespace UnityEngine
             Engine.LoadSceneNow(name);
         }
 
+        // One frame of FrameTime.
         public static void Step()
         {
             Engine.Step();

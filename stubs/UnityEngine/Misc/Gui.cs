@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.Gizmos, GUI and QualitySettings (engine stand-in): drawing does nothing;
-// the quality level is kept.
+// Stand-in for Unity's UnityEngine.Gizmos, GUI and QualitySettings (engine stand-in): gizmos draw nothing, GUI
+// keeps the texts drawn this frame (Host.Gui); the quality level is kept.
 namespace UnityEngine
 {
     public static class Gizmos
@@ -21,13 +21,17 @@ namespace UnityEngine
 
     public static class GUI
     {
+        internal static readonly System.Collections.Generic.List<string> Shown = new System.Collections.Generic.List<string>();
+
         public static void Label(Rect position, string text)
         {
+            Shown.Add(text);
         }
 
         // No one types into it: the text comes back as it was.
         public static string TextArea(Rect position, string text)
         {
+            Shown.Add(text);
             return text;
         }
     }
