@@ -40,11 +40,10 @@ namespace ru.alvivex.multiplayer_cars.UI.MainMenu
         {
             _flyStarted = true;
 
-            // Coins with the larger z come first, so they fly off first. The comparer never
-            // returns 0, so coins with equal z still get some order.
+            // Coins with the larger z come first, so they fly off first.
             _coins.Sort((a, b) =>
             {
-                return b.transform.position.z > a.transform.position.z ? 1 : -1;
+                return b.transform.position.z.CompareTo(a.transform.position.z);
             });
 
             float delayBetweenCoins = 0.01f;
