@@ -22,13 +22,10 @@ namespace UnityEngine.Events
             Listeners.Add(d);
         }
 
+        // Every occurrence of the listener, as Unity removes them.
         protected void Remove(System.Delegate d)
         {
-            int i = Listeners.LastIndexOf(d);
-            if (i >= 0)
-            {
-                Listeners.RemoveAt(i);
-            }
+            Listeners.RemoveAll(l => l.Equals(d));
         }
 
         protected void Call(System.Action<System.Delegate> call)
