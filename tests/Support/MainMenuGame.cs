@@ -122,7 +122,7 @@ namespace Tests.Support
             Add(baseCar, "CarContainer");
             Transform carLock = Add(baseCar, "LockContainer", typeof(Rigidbody));
             carLock.GetComponent<Rigidbody>().isKinematic = true;
-            Add(carLock, "Body", typeof(Animation));
+            Add(carLock, "Body", typeof(Animation)).GetComponent<Animation>().AddClip(new AnimationClip { length = 1 }, "Unlock");
             baseCar.gameObject.SetActive(false);
         }
 
