@@ -27,8 +27,7 @@ namespace Tests.MainMenu
 
             var car = Manager.Static.CarsStatic.Single(c => c.Ident != "sedan" && user.HasItem(ChestPartItemType.Car, c.Ident));
             Assert.Equal(0, user.SoftMoney);
-            Assert.Equal((car.Ident + "(Clone)", true, false), (ShownCar().FindDescendentTransformByPath("CarContainer").GetChild(0).name,
-                Find("CarsMenu").activeSelf, Find("CarsMenu.ScrollPanel").activeSelf));
+            Assert.Equal((car.Ident + "(Clone)", true, false), (ShownCarName(), Find("CarsMenu").activeSelf, Find("CarsMenu.ScrollPanel").activeSelf));
             Transform carLock = ShownCar().FindDescendentTransformByPath("LockContainer");
             Assert.True(carLock.gameObject.activeSelf);
             Host.Run(3.5f);

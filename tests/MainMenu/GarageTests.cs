@@ -10,8 +10,6 @@ namespace Tests.MainMenu
 {
     public class GarageTests : MainMenuGame
     {
-        private static string ShownCarName() => ShownCar().FindDescendentTransformByPath("CarContainer").GetChild(0).name;
-
         private static bool Shown(string path) => Find(path).activeSelf;
 
         [Fact]

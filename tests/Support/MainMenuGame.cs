@@ -59,6 +59,8 @@ namespace Tests.Support
             return cars.GetChild(cars.childCount - 1);
         }
 
+        protected static string ShownCarName() => ShownCar().FindDescendentTransformByPath("CarContainer").GetChild(0).name;
+
         // A menu, hidden until BaseMainMenuManager.ShowSomeMenu fades it in: its Canvas holds the content.
         private static Transform Menu(Transform root, string name, params string[] buttons)
         {
