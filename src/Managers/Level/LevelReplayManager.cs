@@ -56,7 +56,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 				}
 			} else {
 				Health health = car.GetComponent<Health>();
-				if (health.IsAlive && health.LastDamageBy) {
+				if (!health.IsAlive && health.LastDamageBy) {
 					CarData otherCarData = health.LastDamageBy.GetComponent<CarData>();
 					if (otherCarData && otherCarData.IsGod) {
 						ProcessReplay();
