@@ -7,7 +7,8 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    // Listeners are called in the order added; an exception goes to the caller.
+    // Listeners are called in the order added, but, as Unity's, not one whose target is a
+    // destroyed object; an exception goes to the caller.
     public abstract class UnityEventBase
     {
         internal readonly List<System.Delegate> Listeners = new List<System.Delegate>();
@@ -35,7 +36,10 @@ namespace UnityEngine.Events
         {
             foreach (System.Delegate d in Listeners.ToArray())
             {
-                call(d);
+                if (!(d.Target is Object target) || target)
+                {
+                    call(d);
+                }
             }
         }
     }
