@@ -52,6 +52,9 @@ namespace ru.alvivex.multiplayer_cars.Managers
 
         private void OnGifSaved(int id, string fileName)
         {
+            // One callback per save: the recorder outlives the level, so a later save must not
+            // share again.
+            _currentRecorder.OnFileSaved -= OnGifSaved;
             _lastSavedGifName = fileName;
             // Invoke looks the method up by name, so renaming ShareLastSavedGif requires changing
             // this string. The 0.1 s delay runs the share after the callback returns.
