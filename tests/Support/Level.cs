@@ -5,6 +5,7 @@ using ru.alvivex.multiplayer_cars.Managers;
 using ru.alvivex.multiplayer_cars.Managers.Level;
 using ru.alvivex.multiplayer_cars.UI;
 using ru.alvivex.multiplayer_cars.Utils;
+using ru.alvivex.multiplayer_cars.Utils.OffscreenIndicator;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -99,6 +100,15 @@ namespace Tests.Support
             platform.layer = 11;
             platform.AddComponent<BoxCollider>().isTrigger = true;
             platform.AddComponent<SpeedUpPlatform>().DestroyOnLoot = false;
+
+            if (SceneManager.GetActiveScene().name == "Tutorial")
+            {
+                // The tutorial's own: the arrow (its Body) at the fire button, a UI element as
+                // the button is, and the off-screen indicator.
+                ui.transform.Find("FireButton").gameObject.AddComponent<RectTransform>();
+                Make("Body", Make("TutorialArrow", ui));
+                Make("OffScreenIndicator", null).AddComponent<OffscreenIndicator>();
+            }
         }
 
         /// <summary>
