@@ -22,13 +22,13 @@ namespace ru.alvivex.multiplayer_cars.Data.Dynamic.Chest
         /// </summary>
         public uint GetChestLastUpdateTime(ChestStaticData chest)
         {
-            ChestData data = _chests.Find(c => c.Ident == chest.Ident);
+            ChestData data = Find(chest);
             return data == null ? 0 : data.LastUpdateTime;
         }
 
         public int GetChestTries(ChestStaticData chest)
         {
-            ChestData data = _chests.Find(c => c.Ident == chest.Ident);
+            ChestData data = Find(chest);
             return data == null ? 0 : data.Tries;
         }
 
@@ -37,7 +37,7 @@ namespace ru.alvivex.multiplayer_cars.Data.Dynamic.Chest
         /// </summary>
         public int GetChestPartCounts(ChestStaticData chest, ChestPartItem part)
         {
-            ChestData data = _chests.Find(c => c.Ident == chest.Ident);
+            ChestData data = Find(chest);
             ChestPartData partData = data == null ? null : data.Parts.Find(p => p.Ident == part.Ident);
             return partData == null ? 0 : partData.Count;
         }
@@ -67,9 +67,14 @@ namespace ru.alvivex.multiplayer_cars.Data.Dynamic.Chest
             ChestsDataChangedEvent.Invoke();
         }
 
+        private ChestData Find(ChestStaticData chest)
+        {
+            return _chests.Find(c => c.Ident == chest.Ident);
+        }
+
         private ChestData GetOrAdd(ChestStaticData chest)
         {
-            ChestData data = _chests.Find(c => c.Ident == chest.Ident);
+            ChestData data = Find(chest);
             if (data == null)
             {
                 data = new ChestData { Ident = chest.Ident };
