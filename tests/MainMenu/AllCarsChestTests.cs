@@ -6,7 +6,6 @@ using ru.alvivex.multiplayer_cars.UI.Windows.Shop;
 using ru.alvivex.multiplayer_cars.Utils;
 using Tests.Support;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.MainMenu
@@ -28,8 +27,8 @@ namespace Tests.MainMenu
             var car = Manager.Static.CarsStatic.Single(c => c.Ident != "sedan" && user.HasItem(ChestPartItemType.Car, c.Ident));
             Assert.Equal(0, user.SoftMoney);
             Assert.Equal((car.Ident + "(Clone)", true, false), (ShownCarName(), Find("CarsMenu").activeSelf, Find("CarsMenu.ScrollPanel").activeSelf));
-            Transform carLock = ShownCar().FindDescendentTransformByPath("LockContainer");
-            Assert.True(carLock.gameObject.activeSelf);
+            GameObject carLock = ShownLock();
+            Assert.True(carLock.activeSelf);
             Host.Run(3.5f);
             Assert.False(carLock.GetComponent<Rigidbody>().isKinematic);
             Assert.NotEqual(Vector3.zero, carLock.GetComponent<Rigidbody>().velocity);
@@ -51,7 +50,7 @@ namespace Tests.MainMenu
             Host.Click(Find("AllCarsChest.Body"));
             var dialog = Object.FindObjectOfType<DialogWindow>();
             Assert.Equal(text, dialog.DescriptionText);
-            GameObjectUtils.FindDescendentTransform(dialog.transform, "YesButton").GetComponent<Button>().onClick.Invoke();
+            WindowParts.Click(dialog.gameObject, "YesButton");
 
             Assert.NotNull(Object.FindObjectOfType<SoftMoneyShopWindow>());
             Assert.Equal((100, 1), (Manager.Dynamic.God.SoftMoney, Manager.Dynamic.God.GetCarsCount()));

@@ -1,7 +1,6 @@
 using ru.alvivex.multiplayer_cars.Data.Static.Car;
 using ru.alvivex.multiplayer_cars.Data.Static.Chest;
 using ru.alvivex.multiplayer_cars.UI.Windows;
-using ru.alvivex.multiplayer_cars.Utils;
 using Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -54,13 +53,13 @@ namespace Tests.MainMenu
 
             Click("NextCarButton");
             Host.Run(1.1f);
-            Assert.True(ShownCar().FindDescendentTransformByPath("LockContainer").gameObject.activeSelf);
+            Assert.True(ShownLock().activeSelf);
             Assert.All(ShownCar().GetComponentsInChildren<Renderer>(),
                 r => Assert.Equal(Manager.Static.GameParams.LockColors[RarityType.Rare], r.material.color));
             Click("CloseButton");
             Host.Run(1.1f);
             Assert.Equal(("sedan(Clone)", false), (ShownCarName(), Shown("CarsMenu")));
-            Assert.False(ShownCar().FindDescendentTransformByPath("LockContainer").gameObject.activeSelf);
+            Assert.False(ShownLock().activeSelf);
 
             Click("CarsButton");
             Click("NextCarButton");

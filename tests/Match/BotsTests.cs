@@ -8,40 +8,30 @@ namespace Tests.Match
 {
     public class BotsTests : Game
     {
-        static GameObject[] Bots() =>
-            Manager.CurrentLevel.LevelCarsManager.GetAllCars().Where(c => !c.GetComponent<CarData>().IsGod).ToArray();
-
-        GameObject Play()
-        {
-            Level.Use();
-            Start(Level.Scenes);
-            return Level.Play("City");
-        }
-
         [Fact]
         public void TheMasterFillsTheRoomWithBotsOneASecondAndReplacesARemovedOne()
         {
-            Play();
-            Assert.Single(Bots());
+            PlayCity();
+            Assert.Single(Level.Bots());
             Host.Run(1);
-            Assert.Equal(2, Bots().Length);
+            Assert.Equal(2, Level.Bots().Length);
             Host.Run(2);
             var cars = Manager.CurrentLevel.LevelCarsManager.GetAllCars();
             Assert.Equal(Manager.Static.GameParams.MaxRoomPlayers, cars.Count);
             Assert.Equal(cars.Count, cars.Select(c => c.GetComponent<CarData>().StaticIdent).Distinct().Count());
             Assert.Equal(cars.Count, cars.Select(c => c.GetComponent<CarData>().UserName).Distinct().Count());
-            Assert.All(Bots(), b => Assert.True(b.GetComponent<BotCar>().Type == BotType.Default && b.GetComponent<MoveableCar>().isAutoAccelerate));
+            Assert.All(Level.Bots(), b => Assert.True(b.GetComponent<BotCar>().Type == BotType.Default && b.GetComponent<MoveableCar>().isAutoAccelerate));
 
-            GameObject removed = Bots()[0];
+            GameObject removed = Level.Bots()[0];
             removed.GetComponent<Health>().CurrentHealth = 0;
             Host.Run(0.5f);
             Assert.False(removed);
             Assert.Equal(cars.Count, Manager.CurrentLevel.LevelCarsManager.GetAllCars().Count);
 
-            Bots()[0].GetComponent<BotCar>().Type = BotType.None;
+            Level.Bots()[0].GetComponent<BotCar>().Type = BotType.None;
             Manager.GameServer.OfflineMode = false;
             Manager.GameServer.OfflineMode = true;
-            Assert.All(Bots(), b => Assert.Equal(BotType.Default, b.GetComponent<BotCar>().Type));
+            Assert.All(Level.Bots(), b => Assert.Equal(BotType.Default, b.GetComponent<BotCar>().Type));
             AssertNoException();
         }
 
@@ -50,10 +40,10 @@ namespace Tests.Match
         [InlineData(BotType.Pacifist, -1, -1, -1)]
         public void ABotHeadsForAMedalThenAnEnemyItFiresAtThenAWeaponBox(BotType type, int medal, int enemy, int box)
         {
-            GameObject car = Play();
+            GameObject car = PlayCity();
             Host.Run(1);
-            Bots()[1].transform.position = new Vector3(100, 0, 0);
-            GameObject bot = Bots()[0];
+            Level.Bots()[1].transform.position = new Vector3(100, 0, 0);
+            GameObject bot = Level.Bots()[0];
             bot.GetComponent<BotCar>().Type = type;
             var battle = bot.GetComponent<BattleCar>();
             battle.AddWeapon(Manager.Static.GetWeaponByIdent("FireBallGun"));

@@ -1,8 +1,6 @@
-using System.Linq;
 using ru.alvivex.multiplayer_cars.Level.Cars;
 using ru.alvivex.multiplayer_cars.Level.Loot;
 using ru.alvivex.multiplayer_cars.UI.Windows;
-using ru.alvivex.multiplayer_cars.Utils;
 using Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -11,22 +9,10 @@ namespace Tests.Match
 {
     public class DamageTests : Game
     {
-        static GameObject Body(GameObject car) => GameObjectUtils.FindDescendentTransform(car.transform, "Body").gameObject;
-
-        GameObject Play(out GameObject bot)
-        {
-            Level.Use();
-            Start(Level.Scenes);
-            GameObject car = Level.Play("City");
-            Host.Run(0.5f);
-            bot = Manager.CurrentLevel.LevelCarsManager.GetAllCars().First(c => !c.GetComponent<CarData>().IsGod);
-            return car;
-        }
-
         [Fact]
         public void ThePlayersFallFinishesTheGame()
         {
-            GameObject car = Play(out _);
+            GameObject car = PlayCity(out _);
             var user = Manager.Dynamic.God;
             car.GetComponent<CarData>().AddMedals(3);
 
@@ -45,7 +31,7 @@ namespace Tests.Match
         [Fact]
         public void AHardHeadOnHitDamagesOncePerCooldownAndAZeroedDamageIsDropped()
         {
-            GameObject car = Play(out GameObject bot);
+            GameObject car = PlayCity(out GameObject bot);
             var health = car.GetComponent<Health>();
             car.transform.position = Vector3.zero;
             bot.transform.position = new Vector3(0, 0, 3);
@@ -53,20 +39,20 @@ namespace Tests.Match
 
             body.velocity = new Vector3(0, 0, -1);
             Host.Run(0.05f);
-            Host.Collide(Body(car), Body(bot), new Vector3(0, 0, -1));
+            Host.Collide(Level.Body(car), Level.Body(bot), new Vector3(0, 0, -1));
             Assert.Equal(100, health.CurrentHealth);
 
             body.velocity = new Vector3(0, 0, -5);
             Host.Run(0.05f);
-            Host.Collide(Body(car), Body(bot), new Vector3(3, 0, -1));
+            Host.Collide(Level.Body(car), Level.Body(bot), new Vector3(3, 0, -1));
             Assert.Equal(100, health.CurrentHealth);
-            Host.Collide(Body(car), Body(bot), new Vector3(0, 0, -5));
+            Host.Collide(Level.Body(car), Level.Body(bot), new Vector3(0, 0, -5));
             Assert.Equal(90, health.CurrentHealth);
             Assert.Same(bot, health.LastDamageBy);
-            Host.Collide(Body(car), Body(bot), new Vector3(0, 0, -5));
+            Host.Collide(Level.Body(car), Level.Body(bot), new Vector3(0, 0, -5));
             Assert.Equal(90, health.CurrentHealth);
             Host.Run(1);
-            Host.Collide(Body(car), Body(bot), new Vector3(0, 0, -5));
+            Host.Collide(Level.Body(car), Level.Body(bot), new Vector3(0, 0, -5));
             Assert.Equal(80, health.CurrentHealth);
 
             int damaged = 0;
@@ -83,7 +69,7 @@ namespace Tests.Match
         [InlineData(30, 10)]
         public void ADeadCarDropsItsShareOfMedalsAndItsKillIsCounted(int medals, int dropped)
         {
-            GameObject car = Play(out GameObject bot);
+            GameObject car = PlayCity(out GameObject bot);
             bot.GetComponent<CarData>().AddMedals(medals);
 
             bot.GetComponent<Health>().Damage(1000, false, car);

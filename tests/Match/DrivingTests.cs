@@ -14,9 +14,7 @@ namespace Tests.Match
         [Fact]
         public void TheKeysAndTouchButtonsDriveTheWheels()
         {
-            Level.Use();
-            Start(Level.Scenes);
-            GameObject car = Level.Play("City");
+            GameObject car = PlayCity();
             var moveable = car.GetComponent<MoveableCar>();
             var input = Manager.CurrentLevel.LevelInputManager;
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using Cinemachine;
 using ru.alvivex.multiplayer_cars.Level.Cars;
-using ru.alvivex.multiplayer_cars.Utils;
 using Tests.Support;
 using TMPro;
 using UnityEngine;
@@ -14,9 +13,7 @@ namespace Tests.Match
         [Fact]
         public void InTheRoomThePlayersCarIsSpawnedDrivenAndFollowed()
         {
-            Level.Use();
-            Start(Level.Scenes).Dynamic.God.Name = "Ann";
-            GameObject car = Level.Play("City");
+            GameObject car = PlayCity(() => Manager.Dynamic.God.Name = "Ann");
             var level = Manager.CurrentLevel;
             var user = Manager.Dynamic.God;
 
@@ -31,10 +28,10 @@ namespace Tests.Match
             Assert.Equal(user.CurrentCarIdent, data.StaticIdent);
             Assert.Equal(BotType.None, car.GetComponent<BotCar>().Type);
             Assert.Equal(10, car.layer);
-            Assert.Equal(10, GameObjectUtils.FindDescendentTransform(car.transform, "Body").gameObject.layer);
+            Assert.Equal(10, Level.Body(car).layer);
             Assert.Same(level.LevelInputManager, car.GetComponent<MoveableCar>().LevelInputManager);
             Assert.True(level.LevelInputManager.enabled);
-            var cam = GameObjectUtils.FindDescendentTransformByPathOnRootTransform("MainVirtualCamera1").GetComponent<CinemachineVirtualCamera>();
+            var cam = Find("MainVirtualCamera1").GetComponent<CinemachineVirtualCamera>();
             Assert.Same(car.transform, cam.Follow);
             Assert.Equal(1, user.Statistics.GamesStarted);
             Assert.False(level.LevelInputManager.FireButton.gameObject.activeSelf);
@@ -44,12 +41,10 @@ namespace Tests.Match
         [Fact]
         public void TheLeaderboardListsTheTopThreeAndThePlayersRank()
         {
-            Level.Use();
-            Start(Level.Scenes).Dynamic.God.Name = "Ann";
-            GameObject car = Level.Play("City");
+            GameObject car = PlayCity(() => Manager.Dynamic.God.Name = "Ann");
             Host.Run(2.5f);
             var cars = Manager.CurrentLevel.LevelCarsManager.GetAllCars().ToArray();
-            var text = GameObjectUtils.FindDescendentTransformByPathOnRootTransform("GameUI.LeaderboardPanel.LeaderboardText").GetComponent<TMP_Text>();
+            var text = Find("GameUI.LeaderboardPanel.LeaderboardText").GetComponent<TMP_Text>();
             string medal = Manager.Static.GameParams.GetMedalResourceData().Name;
             string Row(int rank, GameObject c, string name) => $"<b>{rank}</b> {name}  {c.GetComponent<CarData>().Medals}{medal}\n";
 

@@ -20,9 +20,7 @@ namespace Tests.Match
         [Fact]
         public void NamedThenRandomGamesNeverRepeatTheLastSceneAndLeavingSendsTheAnalytics()
         {
-            Level.Use();
-            Start(Level.Scenes);
-            Level.Play("City");
+            PlayCity();
             AssertInRoomOf("City");
 
             var played = new List<string> { "City" };

@@ -1,4 +1,3 @@
-using System.Linq;
 using ru.alvivex.multiplayer_cars.Level.Bullets;
 using ru.alvivex.multiplayer_cars.Level.Cars;
 using ru.alvivex.multiplayer_cars.Utils;
@@ -10,16 +9,9 @@ namespace Tests.Match
 {
     public class WeaponsTests : Game
     {
-        static GameObject Body(GameObject car) => GameObjectUtils.FindDescendentTransform(car.transform, "Body").gameObject;
-
-        static GameObject[] Bots() =>
-            Manager.CurrentLevel.LevelCarsManager.GetAllCars().Where(c => !c.GetComponent<CarData>().IsGod).ToArray();
-
         GameObject Play()
         {
-            Level.Use();
-            Start(Level.Scenes);
-            GameObject car = Level.Play("City");
+            GameObject car = PlayCity();
             Host.Run(1.5f);
             return car;
         }
@@ -29,9 +21,9 @@ namespace Tests.Match
         {
             GameObject car = Play();
             var fire = Manager.CurrentLevel.LevelInputManager.FireButton;
-            GameObject box = GameObjectUtils.FindDescendentTransformByPathOnRootTransform("WeaponBoxSpawn.WeaponBox(Clone)").gameObject;
+            GameObject box = Find("WeaponBoxSpawn.WeaponBox(Clone)");
 
-            Host.Trigger(box, Body(car));
+            Host.Trigger(box, Level.Body(car));
             var weapon = car.GetComponent<BattleCar>().CurrentWeaponData;
             Assert.True(weapon.Wearable);
             Assert.True(fire.gameObject.activeSelf);
@@ -56,7 +48,7 @@ namespace Tests.Match
             battle.AddWeapon(data.GetWeaponByIdent("FireBallGun"));
             battle.AddWeapon(data.GetWeaponByIdent("MineLayer"));
             battle.AddWeapon(data.GetWeaponByIdent("RocketLauncher"));
-            Host.Trigger(GameObjectUtils.FindDescendentTransformByPathOnRootTransform("SpeedUpPlatform").gameObject, Body(car));
+            Host.Trigger(Find("SpeedUpPlatform"), Level.Body(car));
             Assert.NotNull(GameObjectUtils.FindDescendentTransform(car.transform, "SpeedUp(Clone)"));
             Assert.Equal("FireBallGun", battle.CurrentWeaponData.Ident);
 
@@ -66,7 +58,7 @@ namespace Tests.Match
             Assert.Null(GameObjectUtils.FindDescendentTransform(car.transform, "SpeedUp(Clone)"));
 
             GameObject medal = Object.Instantiate(data.GameParams.GetMedalResourceData().Prefab);
-            Host.Trigger(medal, Body(car));
+            Host.Trigger(medal, Level.Body(car));
             Host.Step();
             Assert.Equal(1, car.GetComponent<CarData>().Medals);
             Assert.False(medal);
@@ -79,7 +71,7 @@ namespace Tests.Match
         public void AnExplosionDamagesAndPushesTheOtherCarsInItsRadius(string ident)
         {
             Play();
-            GameObject owner = Bots()[0], target = Bots()[1];
+            GameObject owner = Level.Bots()[0], target = Level.Bots()[1];
             owner.transform.position = new Vector3(0, 0, 0.5f);
             target.transform.position = Vector3.zero;
             var data = Manager.Static.GetBulletByIdent(ident);
@@ -87,7 +79,7 @@ namespace Tests.Match
             bullet.GetComponent<Bullet>().BulletStaticData = data;
             bullet.GetComponent<Bullet>().Owner = owner;
 
-            Host.Collide(bullet, Body(target), Vector3.forward);
+            Host.Collide(bullet, Level.Body(target), Vector3.forward);
             Host.Step();
             Assert.Equal(100 - data.Damage, target.GetComponent<Health>().CurrentHealth);
             Assert.NotEqual(Vector3.zero, target.GetComponentInChildren<Rigidbody>().velocity);
@@ -100,7 +92,7 @@ namespace Tests.Match
         public void ARocketTurnsTowardTheNearestOtherCar()
         {
             GameObject car = Play();
-            GameObject near = Bots()[0], far = Bots()[1];
+            GameObject near = Level.Bots()[0], far = Level.Bots()[1];
             car.transform.position = Vector3.zero;
             near.transform.position = new Vector3(10, 0, 0);
             far.transform.position = new Vector3(-12, 0, 0);

@@ -14,16 +14,14 @@ namespace Tests.Network
     /// </summary>
     public class CarSyncTests : Game
     {
-        private const string Car = "Prefabs/BaseCars/BaseCar";
         private GameObject _owner;
         private GameObject _copy;
 
         private void MakeCars()
         {
             Start();
-            Remote.EnterRoom();
-            _owner = PhotonNetwork.Instantiate(Car, Vector3.zero, Quaternion.identity, 0, null);
-            _copy = Remote.Copy(Car, 2001);
+            _owner = Remote.OwnCar();
+            _copy = Remote.Copy(2001);
         }
 
         private void ChangeOwner()
@@ -93,7 +91,7 @@ namespace Tests.Network
             views.ForEach(view => view.OnPhotonPlayerConnected(PhotonNetwork.player));
             Assert.Equal(sent, PhotonNetwork.Outbox.Count);
             views.ForEach(view => view.OnPhotonPlayerConnected(new PhotonPlayer(false, 3, "late")));
-            var joinersCopy = Remote.Copy(Car, 2002);
+            var joinersCopy = Remote.Copy(2002);
             Remote.DeliverFrom(sent, joinersCopy);
             _copy = joinersCopy;
 

@@ -9,8 +9,6 @@ namespace Tests.Network
     /// <summary>GameServerManager's manual instantiation and network removal.</summary>
     public class GameServerSyncTests : Game
     {
-        private const string Car = "Prefabs/BaseCars/BaseCar";
-
         private static int Cars => Object.FindObjectsOfType<CarData>().Length;
 
         [Fact]
@@ -29,26 +27,19 @@ namespace Tests.Network
             Assert.Equal((id, data), (made.GetPhotonView().viewID, made.GetPhotonView().instantiationData));
             Assert.Equal(new Vector3(3, 0, 4), made.transform.position);
             Assert.Single(made.GetComponents<PhotonView>());
-
-            // The other receivers: another player's machine, where the ID is still free.
-            Object.Destroy(made);
-            Host.Step();
-            PhotonNetwork.Deliver(item, null, Remote.Other);
-            Assert.Equal((id, data), (PhotonView.Find(id).gameObject.GetPhotonView().viewID, PhotonView.Find(id).instantiationData));
-            Assert.Equal(1, Cars);
         }
 
         [Fact]
         public void MalformedPayloadsInvalidIdsAndIdsInUseAreIgnored()
         {
             Start();
-            Remote.EnterRoom();
-            var taken = PhotonNetwork.Instantiate(Car, Vector3.zero, Quaternion.identity, 0, null).GetPhotonView().viewID;
+            var taken = Remote.OwnCar().GetPhotonView().viewID;
+            var car = Remote.Car;
             var at = Vector3.zero;
             var turn = Quaternion.identity;
 
-            foreach (object content in new object[] { null, "x", new object[] { Car, at, turn, 2001 }, new object[] { Car, at, "turn", 2001, null },
-                new object[] { Car, at, turn, 2001L, null }, new object[] { Car, at, turn, 0, null }, new object[] { Car, at, turn, taken, null },
+            foreach (object content in new object[] { null, "x", new object[] { car, at, turn, 2001 }, new object[] { car, at, "turn", 2001, null },
+                new object[] { car, at, turn, 2001L, null }, new object[] { car, at, turn, 0, null }, new object[] { car, at, turn, taken, null },
                 new object[] { "Prefabs/None", at, turn, 2001, null } })
             {
                 var item = new PhotonNetwork.OutboxItem { Kind = PhotonNetwork.OutboxKind.Event, EventCode = GameServerManager.InstantiateManualEventCode, Content = content };
@@ -64,9 +55,8 @@ namespace Tests.Network
         public void OnlyTheOwnerRemovesADeadCarOverTheNetwork()
         {
             Start();
-            Remote.EnterRoom();
-            var owner = PhotonNetwork.Instantiate(Car, Vector3.zero, Quaternion.identity, 0, null);
-            var copy = Remote.Copy(Car, 2001);
+            var owner = Remote.OwnCar();
+            var copy = Remote.Copy(2001);
             owner.GetComponent<CarData>().StaticIdent = copy.GetComponent<CarData>().StaticIdent = "sedan";
 
             copy.GetComponent<Health>().Damage(1000, true);

@@ -3,7 +3,6 @@ using ru.alvivex.multiplayer_cars.Data.Static.Car;
 using ru.alvivex.multiplayer_cars.Data.Static.Chest;
 using ru.alvivex.multiplayer_cars.Level.Cars;
 using ru.alvivex.multiplayer_cars.UI.Windows;
-using ru.alvivex.multiplayer_cars.Utils;
 using Tests.Support;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -14,8 +13,6 @@ namespace Tests.Results
 {
     public class FinishGameWindowTests : Game
     {
-        static bool Shown(GameObject window, string name) => GameObjectUtils.FindDescendentTransform(window.transform, name).gameObject.activeSelf;
-
         /// <summary>Plays City with that many medals until the player's fall opens the results window.</summary>
         GameObject Finish(int medals)
         {
@@ -28,19 +25,19 @@ namespace Tests.Results
 
         GameObject Play(int medals, int coins = 0, bool allCars = false, bool retentionTaken = false)
         {
-            Level.Use();
-            Start(Level.Scenes);
-            var user = Manager.Dynamic.God;
-            user.SoftMoney += coins;
-            foreach (var car in allCars ? Manager.Static.CarsStatic : new CarStaticData[0])
+            PlayCity(() =>
             {
-                user.AddItemAmount(ChestPartItemType.Car, car.Ident, 1);
-            }
-            if (retentionTaken)
-            {
-                Manager.Dynamic.Chests.IncreaseChest(Manager.Static.GameParams.GetRetentionChestData());
-            }
-            Level.Play("City");
+                var user = Manager.Dynamic.God;
+                user.SoftMoney += coins;
+                foreach (var car in allCars ? Manager.Static.CarsStatic : new CarStaticData[0])
+                {
+                    user.AddItemAmount(ChestPartItemType.Car, car.Ident, 1);
+                }
+                if (retentionTaken)
+                {
+                    Manager.Dynamic.Chests.IncreaseChest(Manager.Static.GameParams.GetRetentionChestData());
+                }
+            });
             return Finish(medals);
         }
 

@@ -1,7 +1,5 @@
-using System.Linq;
 using ru.alvivex.multiplayer_cars.Level.Cars;
 using ru.alvivex.multiplayer_cars.UI.Windows;
-using ru.alvivex.multiplayer_cars.Utils;
 using Tests.Support;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,20 +11,10 @@ namespace Tests.Results
     {
         static int Frames => Manager.GifManager.LastGifFrames.Length;
 
-        GameObject Play(out GameObject bot)
-        {
-            Level.Use();
-            Start(Level.Scenes);
-            GameObject car = Level.Play("City");
-            Host.Run(0.5f);
-            bot = Manager.CurrentLevel.LevelCarsManager.GetAllCars().First(c => !c.GetComponent<CarData>().IsGod);
-            return car;
-        }
-
         [Fact]
         public void ThePlayersDeathEndsTheClipASecondLaterAndTheResultsWindowPlaysIt()
         {
-            GameObject car = Play(out _);
+            GameObject car = PlayCity(out _);
             Assert.NotEqual(0, Frames);
 
             car.transform.position = new Vector3(0, -11, 0);
@@ -38,9 +26,9 @@ namespace Tests.Results
             Host.Run(1);
             Assert.Equal(clip, Manager.GifManager.LastGifFrames);
 
-            var window = Object.FindObjectOfType<FinishGameWindow>().transform;
-            Assert.Contains(GameObjectUtils.FindDescendentTransform(window, "ReplayImage").GetComponent<RawImage>().texture, clip);
-            Assert.True(GameObjectUtils.FindDescendentTransform(window, "ShareReplayPanel").gameObject.activeSelf);
+            var window = Object.FindObjectOfType<FinishGameWindow>().gameObject;
+            Assert.Contains(WindowParts.Part(window, "ReplayImage").GetComponent<RawImage>().texture, clip);
+            Assert.True(WindowParts.Shown(window, "ShareReplayPanel"));
             AssertNoException();
         }
 
@@ -49,7 +37,7 @@ namespace Tests.Results
         [InlineData(false)]
         public void OnlyAKillByThePlayerEndsTheClip(bool byPlayer)
         {
-            GameObject car = Play(out GameObject bot);
+            GameObject car = PlayCity(out GameObject bot);
 
             bot.GetComponent<Health>().Damage(1000, false, byPlayer ? car : bot);
             Host.Run(1.1f);

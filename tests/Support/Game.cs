@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using ru.alvivex.multiplayer_cars.Managers;
+using ru.alvivex.multiplayer_cars.Utils;
 using UnityEngine;
 using Xunit;
 
@@ -16,7 +17,9 @@ namespace Tests.Support
     {
         protected readonly string PrefsPath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
 
-        protected Game()
+        protected Game() => Boot();
+
+        private void Boot()
         {
             Host.Reset();
             Host.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -24,6 +27,10 @@ namespace Tests.Support
         }
 
         protected static GameManager Manager => GameManager.instance;
+
+        protected static GameObject Find(string path) => GameObjectUtils.FindDescendentTransformByPathOnRootTransform(path).gameObject;
+
+        protected static Camera MainCamera() => new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
 
         /// <summary>
         /// The start: Preloader with GameManager, as examples/Host does. A test that does not want
@@ -43,10 +50,29 @@ namespace Tests.Support
         /// </summary>
         protected GameManager Restart(params string[] scenes)
         {
-            Host.Reset();
-            Host.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-            Host.PlayerPrefsPath = PrefsPath;
+            Boot();
             return Start(scenes);
+        }
+
+        /// <summary>
+        /// The start with the level scenes and the tutorial done, then a City game from the main
+        /// menu; before runs once the managers are up. Returns the player's car.
+        /// </summary>
+        protected GameObject PlayCity(Action before = null)
+        {
+            Level.Use();
+            Start(Level.Scenes);
+            before?.Invoke();
+            return Level.Play("City");
+        }
+
+        /// <summary>A City game half a second in, and its first bot.</summary>
+        protected GameObject PlayCity(out GameObject bot)
+        {
+            GameObject car = PlayCity();
+            Host.Run(0.5f);
+            bot = Level.Bots()[0];
+            return car;
         }
 
         protected static void AssertNoException()

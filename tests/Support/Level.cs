@@ -1,4 +1,6 @@
+using System.Linq;
 using Cinemachine;
+using ru.alvivex.multiplayer_cars.Level.Cars;
 using ru.alvivex.multiplayer_cars.Level.Loot;
 using ru.alvivex.multiplayer_cars.Level.Spawn;
 using ru.alvivex.multiplayer_cars.Managers;
@@ -16,7 +18,7 @@ namespace Tests.Support
 {
     /// <summary>
     /// The level scenes as the Unity player loads them: only the objects LevelManager and its
-    /// managers look up. Use: Level.Use(); Start(Level.Scenes); var car = Level.Play("City");
+    /// managers look up. Use: Game.PlayCity(), or Level.Use(); Start(Level.Scenes); Level.Play(scene).
     /// </summary>
     public static class Level
     {
@@ -111,21 +113,11 @@ namespace Tests.Support
             }
         }
 
-        /// <summary>
-        /// From the main menu, a named game (or with null a random one) as its Play button starts
-        /// it; returns the player's car once it is in the level.
-        /// </summary>
+        /// <summary>From the main menu, a named game; returns the player's car once it is in the level.</summary>
         public static GameObject Play(string scene)
         {
             Until(() => SceneManager.GetActiveScene().name == "MainMenu" && !Initiate.areWeFading);
-            if (scene == null)
-            {
-                GameManager.instance.Scenes.StartRandomGame();
-            }
-            else
-            {
-                GameManager.instance.Scenes.StartGame(scene);
-            }
+            GameManager.instance.Scenes.StartGame(scene);
             return PlayerCar();
         }
 
@@ -135,6 +127,12 @@ namespace Tests.Support
             Until(() => GameManager.instance.CurrentLevel && GameManager.instance.CurrentLevel.LevelCarsManager.GetGodCar() && !Initiate.areWeFading);
             return GameManager.instance.CurrentLevel.LevelCarsManager.GetGodCar();
         }
+
+        public static GameObject[] Bots() =>
+            GameManager.instance.CurrentLevel.LevelCarsManager.GetAllCars().Where(c => !c.GetComponent<CarData>().IsGod).ToArray();
+
+        /// <summary>A car's Body: its colliders, what pickups and hits touch.</summary>
+        public static GameObject Body(GameObject car) => GameObjectUtils.FindDescendentTransform(car.transform, "Body").gameObject;
 
         /// <summary>Steps frames until the condition holds, at most 30 simulated seconds.</summary>
         public static void Until(System.Func<bool> done)

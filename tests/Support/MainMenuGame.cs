@@ -26,14 +26,9 @@ namespace Tests.Support
             Host.SetSceneBuilder("MainMenu", Build);
             Start("Preloader", "MainMenu");
             before?.Invoke();
-            while (Manager.Scenes.GetCurrentState() != "MainMenu")
-            {
-                Host.Step();
-            }
+            Level.Until(() => Manager.Scenes.GetCurrentState() == "MainMenu");
             Host.Step();
         }
-
-        protected static GameObject Find(string path) => GameObjectUtils.FindDescendentTransformByPathOnRootTransform(path).gameObject;
 
         protected static string Text(string path) => Find(path).GetComponent<TextMeshProUGUI>().text;
 
@@ -61,6 +56,8 @@ namespace Tests.Support
 
         protected static string ShownCarName() => ShownCar().FindDescendentTransformByPath("CarContainer").GetChild(0).name;
 
+        protected static GameObject ShownLock() => ShownCar().FindDescendentTransformByPath("LockContainer").gameObject;
+
         // A menu, hidden until BaseMainMenuManager.ShowSomeMenu fades it in: its Canvas holds the content.
         private static Transform Menu(Transform root, string name, params string[] buttons)
         {
@@ -76,7 +73,7 @@ namespace Tests.Support
 
         private static void Build()
         {
-            Add(null, "Main Camera", typeof(Camera)).gameObject.tag = "MainCamera";
+            MainCamera();
             Transform root = Add(null, "MainMenuManager", typeof(MainMenuManager));
             Transform menu = Menu(root, "MainMenu", "PlayButton", "PlayMenuButton", "CarsButton", "LeaderboardButton",
                 "AchievementButton", "SettingsButton", "OnlineButton");

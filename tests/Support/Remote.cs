@@ -10,6 +10,8 @@ namespace Tests.Support
     {
         public static readonly PhotonPlayer Other = new PhotonPlayer(false, 2, "other");
 
+        public const string Car = "Prefabs/BaseCars/BaseCar";
+
         /// <summary>In a room with the message queue running, as after the room's scene is loaded.</summary>
         public static void EnterRoom()
         {
@@ -20,10 +22,17 @@ namespace Tests.Support
             PhotonNetwork.isMessageQueueRunning = true;
         }
 
-        /// <summary>The prefab as another player's Instantiate makes it on this machine.</summary>
-        public static GameObject Copy(string prefab, int viewId)
+        /// <summary>In a room, the base car as this player instantiates it.</summary>
+        public static GameObject OwnCar()
         {
-            GameObject copy = Object.Instantiate(Resources.Load<GameObject>(prefab));
+            EnterRoom();
+            return PhotonNetwork.Instantiate(Car, Vector3.zero, Quaternion.identity, 0, null);
+        }
+
+        /// <summary>The base car as another player's Instantiate makes it on this machine.</summary>
+        public static GameObject Copy(int viewId)
+        {
+            GameObject copy = Object.Instantiate(Resources.Load<GameObject>(Car));
             copy.GetPhotonView().viewID = viewId; // owned by player viewId / 1000
             return copy;
         }

@@ -10,13 +10,14 @@ namespace Tests.Support
     /// </summary>
     public static class WindowParts
     {
-        public static string Text(GameObject window, string name) =>
-            GameObjectUtils.FindDescendentTransform(window.transform, name).GetComponent<TextMeshProUGUI>().text;
+        public static Transform Part(GameObject window, string name) => GameObjectUtils.FindDescendentTransform(window.transform, name);
 
-        public static void Click(GameObject window, string name) =>
-            GameObjectUtils.FindDescendentTransform(window.transform, name).GetComponent<Button>().onClick.Invoke();
+        public static string Text(GameObject window, string name) => Part(window, name).GetComponent<TextMeshProUGUI>().text;
 
-        public static int Order(GameObject window) =>
-            GameObjectUtils.FindDescendentTransform(window.transform, "Canvas").GetComponent<Canvas>().sortingOrder;
+        public static void Click(GameObject window, string name) => Part(window, name).GetComponent<Button>().onClick.Invoke();
+
+        public static int Order(GameObject window) => Part(window, "Canvas").GetComponent<Canvas>().sortingOrder;
+
+        public static bool Shown(GameObject window, string name) => Part(window, name).gameObject.activeSelf;
     }
 }

@@ -3,7 +3,6 @@ using System.Linq;
 using GameAnalyticsSDK;
 using ru.alvivex.multiplayer_cars.Managers;
 using ru.alvivex.multiplayer_cars.Managers.Analytics;
-using ru.alvivex.multiplayer_cars.Utils;
 using Tests.Support;
 using UnityEngine;
 using Xunit;

@@ -113,8 +113,7 @@ namespace Tests.Systems
         public void BillboardRotatorAndUiDirectionKeepTheirTurn()
         {
             Start();
-            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-            camera.AddComponent<Camera>();
+            var camera = MainCamera();
             camera.transform.rotation = Quaternion.Euler(30, 45, 0);
             var billboard = new GameObject("Billboard").AddComponent<Billboard>();
             var rotator = new GameObject("Coin").AddComponent<Rotator>();

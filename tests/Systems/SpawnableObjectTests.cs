@@ -16,8 +16,7 @@ namespace Tests.Systems
         private GameObject Prop(bool seen, float recreateDelay)
         {
             Start();
-            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-            camera.AddComponent<Camera>().enabled = seen;
+            MainCamera().enabled = seen;
             var barrel = new GameObject("Barrel");
             barrel.AddComponent<MeshRenderer>();
             barrel.AddComponent<Rigidbody>();

@@ -17,10 +17,6 @@ namespace Tests.Tutorial
     {
         GameObject car, indicator;
 
-        static GameObject Find(string path) => GameObjectUtils.FindDescendentTransformByPathOnRootTransform(path).gameObject;
-
-        static GameObject Body(GameObject car) => GameObjectUtils.FindDescendentTransform(car.transform, "Body").gameObject;
-
         static Transform Followed() => Object.FindObjectOfType<CinemachineVirtualCamera>().Follow;
 
         /// <summary>A first start played as the player does, up to the tutorial bot's death.</summary>
@@ -52,7 +48,7 @@ namespace Tests.Tutorial
             Level.Until(() => Time.timeScale == 1);
 
             // The box gives the training gun; then one pacifist bot and the arrow at the fire button.
-            Host.Trigger(Find("WeaponBoxSpawn.WeaponBox(Clone)"), Body(car));
+            Host.Trigger(Find("WeaponBoxSpawn.WeaponBox(Clone)"), Level.Body(car));
             Assert.Equal("TutorialGun", car.GetComponent<BattleCar>().CurrentWeaponData.Ident);
             Assert.False(indicator.activeSelf);
             GameObject bot = level.LevelCarsManager.GetAllCars().Single(c => c != car);
@@ -86,7 +82,7 @@ namespace Tests.Tutorial
             GameObject medal = indicator.GetComponent<OffscreenIndicator>().Target;
             Assert.NotNull(medal.GetComponent<Medal>());
 
-            Host.Trigger(medal, Body(car));
+            Host.Trigger(medal, Level.Body(car));
             Host.Run(0.5f);
             Assert.False(indicator.activeSelf);
             Assert.True(Time.timeScale < 1);
@@ -112,7 +108,7 @@ namespace Tests.Tutorial
         {
             PlayToTheFirstEnemysDeath();
             Host.Step();
-            Host.Trigger(Object.FindObjectOfType<Medal>().gameObject, Body(car));
+            Host.Trigger(Object.FindObjectOfType<Medal>().gameObject, Level.Body(car));
             Assert.Equal(1, car.GetComponent<CarData>().Medals);
 
             Host.Run(4.1f);
