@@ -9,9 +9,7 @@ namespace DG.Tweening
 
     public enum LogBehaviour
     {
-        Default,
-        Verbose,
-        ErrorsOnly
+        ErrorsOnly = 2
     }
 
     // Only the eases the game uses; OutQuad is DOTween's default.
@@ -33,7 +31,6 @@ namespace DG.Tweening
 
     public enum RotateMode
     {
-        Fast,
         LocalAxisAdd = 3
     }
 

@@ -50,7 +50,6 @@ public static class PhotonNetwork
         public PhotonPlayer TargetPlayer;
         public byte EventCode;
         public object Content;
-        public RaiseEventOptions Options;
     }
 
     public const int MAX_VIEW_IDS = 1000;
@@ -193,7 +192,7 @@ public static class PhotonNetwork
             Debug.LogError("CreateRoom failed. Client is not on Master Server or not yet ready to call operations. Wait for callback: OnJoinedLobby or OnConnectedToMaster.");
             return false;
         }
-        return EnterOfflineRoom(roomName ?? "offline room", roomOptions, "CreateRoom");
+        return EnterOfflineRoom(roomOptions, "CreateRoom");
     }
 
     public static bool JoinRandomRoom()
@@ -203,17 +202,17 @@ public static class PhotonNetwork
             Debug.LogError("JoinRandomRoom failed. Client is not on Master Server or not yet ready to call operations. Wait for callback: OnJoinedLobby or OnConnectedToMaster.");
             return false;
         }
-        return EnterOfflineRoom("offline room", null, "JoinRandomRoom");
+        return EnterOfflineRoom(null, "JoinRandomRoom");
     }
 
-    private static bool EnterOfflineRoom(string roomName, RoomOptions roomOptions, string operation)
+    private static bool EnterOfflineRoom(RoomOptions roomOptions, string operation)
     {
         if (room != null)
         {
             Debug.LogError(operation + " failed. In offline mode you still have to leave a room to enter another.");
             return false;
         }
-        room = new Room(roomName, roomOptions);
+        room = new Room(roomOptions);
         player.ID = 1;
         SendMonoMessage("OnCreatedRoom", null, false);
         SendMonoMessage("OnJoinedRoom", null, false);
@@ -531,7 +530,7 @@ public static class PhotonNetwork
         bool toMasterOnly = receivers == ReceiverGroup.MasterClient && isMasterClient;
         if (!toMasterOnly)
         {
-            Outbox.Add(new OutboxItem { Kind = OutboxKind.Event, EventCode = eventCode, Content = eventContent, Options = options });
+            Outbox.Add(new OutboxItem { Kind = OutboxKind.Event, EventCode = eventCode, Content = eventContent });
         }
         if ((receivers == ReceiverGroup.All || toMasterOnly) && OnEventCall != null)
         {

@@ -28,10 +28,7 @@ public enum PhotonTargets
     All,
     Others,
     MasterClient,
-    AllBuffered,
-    OthersBuffered,
-    AllViaServer,
-    AllBufferedViaServer
+    OthersBuffered = 4
 }
 
 public enum ReceiverGroup : byte
@@ -95,13 +92,11 @@ public class NetworkingPeer
 public class PhotonPlayer
 {
     public readonly bool IsLocal;
-    public string NickName;
 
     public PhotonPlayer(bool isLocal, int actorID, string name)
     {
         IsLocal = isLocal;
         ID = actorID;
-        NickName = name;
     }
 
     public int ID { get; internal set; }
@@ -111,18 +106,9 @@ public class PhotonPlayer
 
 public struct PhotonMessageInfo
 {
-    private readonly int timeInt;
-    public readonly PhotonPlayer sender;
-    public readonly PhotonView photonView;
-
     public PhotonMessageInfo(PhotonPlayer player, int timestamp, PhotonView view)
     {
-        sender = player;
-        timeInt = timestamp;
-        photonView = view;
     }
-
-    public double timestamp => (uint)timeInt / 1000.0;
 }
 
 // Written by the owner's copy, read by the others: new PhotonStream(false, writer.ToArray()) reads what a writer sent.
@@ -141,8 +127,6 @@ public class PhotonStream
     public bool isWriting => write;
 
     public bool isReading => !write;
-
-    public int Count => data.Count;
 
     public void SendNext(object obj)
     {
@@ -172,13 +156,11 @@ public class PhotonStream
 
 public class Room
 {
-    public readonly string Name;
     public readonly ExitGames.Client.Photon.Hashtable CustomProperties = new ExitGames.Client.Photon.Hashtable();
     internal readonly bool AutoCleanUp;
 
-    internal Room(string name, RoomOptions options)
+    internal Room(RoomOptions options)
     {
-        Name = name;
         options = options ?? new RoomOptions();
         MaxPlayers = options.MaxPlayers;
         AutoCleanUp = options.CleanupCacheOnLeave;

@@ -9,16 +9,12 @@ namespace TMPro
     public struct VertexGradient
     {
         public Color topLeft;
-        public Color topRight;
         public Color bottomLeft;
-        public Color bottomRight;
 
         public VertexGradient(Color color)
         {
             topLeft = color;
-            topRight = color;
             bottomLeft = color;
-            bottomRight = color;
         }
     }
 

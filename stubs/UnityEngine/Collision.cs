@@ -30,8 +30,6 @@ namespace UnityEngine
         }
 
         public GameObject gameObject => _other;
-        public Transform transform => _other.transform;
-        public Collider collider => _other.GetComponent<Collider>();
         public Rigidbody rigidbody => _other.GetComponentInParent<Rigidbody>();
         public Vector3 relativeVelocity { get; }
         public ContactPoint[] contacts => _contacts;

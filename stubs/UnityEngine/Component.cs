@@ -16,15 +16,8 @@ namespace UnityEngine
             set { GameObjectRef.name = value; }
         }
 
-        public string tag
-        {
-            get { return GameObjectRef.tag; }
-            set { GameObjectRef.tag = value; }
-        }
-
         public bool CompareTag(string tag) => GameObjectRef.CompareTag(tag);
         public T GetComponent<T>() => GameObjectRef.GetComponent<T>();
-        public Component GetComponent(System.Type type) => GameObjectRef.GetComponent(type);
         public T[] GetComponents<T>() => GameObjectRef.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GameObjectRef.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => GameObjectRef.GetComponentsInChildren<T>(includeInactive);

@@ -34,8 +34,8 @@ namespace UnityEngine
 
         internal static readonly List<string> SceneNames = new List<string>();
         internal static readonly Dictionary<string, System.Action> SceneBuilders = new Dictionary<string, System.Action>();
-        internal static SceneData ActiveScene = new SceneData("", -1);
-        internal static SceneData DontDestroyScene = new SceneData("DontDestroyOnLoad", -1);
+        internal static SceneData ActiveScene = new SceneData("");
+        internal static SceneData DontDestroyScene = new SceneData("DontDestroyOnLoad");
         internal static string PendingScene;
 
         // Every object of the old world now compares equal to null (no messages are sent).
@@ -54,8 +54,8 @@ namespace UnityEngine
             _sorted = null;
             SceneNames.Clear();
             SceneBuilders.Clear();
-            ActiveScene = new SceneData("", -1);
-            DontDestroyScene = new SceneData("DontDestroyOnLoad", -1);
+            ActiveScene = new SceneData("");
+            DontDestroyScene = new SceneData("DontDestroyOnLoad");
             PendingScene = null;
         }
 
@@ -748,7 +748,7 @@ namespace UnityEngine
                     DestroyNow(go);
                 }
             }
-            ActiveScene = new SceneData(name, index);
+            ActiveScene = new SceneData(name);
             if (SceneBuilders.TryGetValue(name, out System.Action build))
             {
                 try

@@ -10,8 +10,6 @@ namespace UnityEngine.EventSystems
         internal PointerEventData()
         {
         }
-
-        public Vector2 position { get; set; }
     }
 
     public interface IEventSystemHandler

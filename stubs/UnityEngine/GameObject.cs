@@ -11,10 +11,6 @@ namespace UnityEngine
         internal SceneData SceneData;
         private bool _activeSelf = true;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, Engine.ActiveScene)
         {
         }
@@ -45,7 +41,6 @@ namespace UnityEngine
 
         internal SceneData RootScene => transform.root.gameObject.SceneData;
         internal bool IsLive => RootScene != null;
-        public Scene scene => new Scene(RootScene);
 
         public bool CompareTag(string tag)
         {

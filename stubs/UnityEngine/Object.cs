@@ -16,11 +16,6 @@ namespace UnityEngine
             set { _name = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return _id;
-        }
-
         private static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.Destroyed;
@@ -75,11 +70,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return Engine.Instantiate(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return Engine.Instantiate(original, parent, true, position, rotation);
         }
 
         public static void Destroy(Object obj)

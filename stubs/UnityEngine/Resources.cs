@@ -26,11 +26,6 @@ namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)CreateInstance(typeof(T));
-        }
-
         public static ScriptableObject CreateInstance(System.Type type)
         {
             return (ScriptableObject)System.Activator.CreateInstance(type, true);

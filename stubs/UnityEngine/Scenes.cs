@@ -6,12 +6,10 @@ namespace UnityEngine.SceneManagement
     internal sealed class SceneData
     {
         internal readonly string Name;
-        internal readonly int BuildIndex;
 
-        internal SceneData(string name, int buildIndex)
+        internal SceneData(string name)
         {
             Name = name;
-            BuildIndex = buildIndex;
         }
     }
 
@@ -25,7 +23,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public string name => _data?.Name;
-        public int buildIndex => _data?.BuildIndex ?? -1;
 
         public GameObject[] GetRootGameObjects()
         {

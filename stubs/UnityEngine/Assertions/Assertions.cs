@@ -1,15 +1,4 @@
-// Stand-in for Unity's UnityEngine.Assertions (AssertionException) and UnityEngine.Assertions.Comparers
-// (FloatComparer) (engine stand-in).
-namespace UnityEngine.Assertions
-{
-    public class AssertionException : System.Exception
-    {
-        public AssertionException(string message, string userMessage) : base(userMessage == null ? message : message + "\n" + userMessage)
-        {
-        }
-    }
-}
-
+// Stand-in for Unity's UnityEngine.Assertions.Comparers (FloatComparer) (engine stand-in).
 namespace UnityEngine.Assertions.Comparers
 {
     public class FloatComparer

@@ -4,22 +4,12 @@ namespace UnityEngine
     public struct Rect
     {
         private float _x;
-        private float _y;
-        private float _width;
-        private float _height;
 
         public Rect(float x, float y, float width, float height)
         {
             _x = x;
-            _y = y;
-            _width = width;
-            _height = height;
         }
 
-        public float x => _x;
-        public float y => _y;
-        public float width => _width;
-        public float height => _height;
         public float xMin => _x;
     }
 
@@ -36,7 +26,6 @@ namespace UnityEngine
 
         public Vector3 center => _center;
         public Vector3 extents => _extents;
-        public Vector3 size => extents * 2f;
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
     }

@@ -6,8 +6,7 @@ namespace UnityEngine
     {
         Force = 0,
         Acceleration = 5,
-        Impulse = 1,
-        VelocityChange = 2
+        Impulse = 1
     }
 
     public class Rigidbody : Component
@@ -61,7 +60,7 @@ namespace UnityEngine
             set { transform.rotation = value; }
         }
 
-        // Force and Acceleration act over one physics step; Impulse and VelocityChange at once. Mass
+        // Force and Acceleration act over one physics step; Impulse at once. Mass
         // divides Force and Impulse. A kinematic body ignores forces.
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -79,9 +78,6 @@ namespace UnityEngine
                     break;
                 case ForceMode.Impulse:
                     _velocity += force / _mass;
-                    break;
-                default:
-                    _velocity += force;
                     break;
             }
         }
