@@ -1,5 +1,4 @@
 // Stand-in for Unity Ads, classic API (UnityEngine.Advertisements): an ad is ready once initialized; a shown ad finishes on the next frame.
-using System.Collections.Generic;
 
 namespace UnityEngine.Advertisements
 {
@@ -16,30 +15,11 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        private static readonly List<System.Action> _nextFrame = new List<System.Action>();
-
         static Advertisement()
         {
-            Host.Frame += () =>
-            {
-                System.Action[] due = _nextFrame.ToArray();
-                _nextFrame.Clear();
-                foreach (System.Action action in due)
-                {
-                    try
-                    {
-                        action();
-                    }
-                    catch (System.Exception e)
-                    {
-                        Debug.LogException(e);
-                    }
-                }
-            };
             Host.Resetting += () =>
             {
                 _initialized = false;
-                _nextFrame.Clear();
             };
         }
 
@@ -60,7 +40,7 @@ namespace UnityEngine.Advertisements
         {
             ShowResult result = IsReady(placementId) ? ShowResult.Finished : ShowResult.Failed;
             Debug.Log("UnityAds: Show " + placementId);
-            _nextFrame.Add(() =>
+            Host.NextFrame(() =>
             {
                 Debug.Log("UnityAds: " + placementId + " " + result);
                 if (showOptions != null && showOptions.resultCallback != null)

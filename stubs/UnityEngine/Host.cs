@@ -31,6 +31,7 @@ namespace UnityEngine
             FrameTime = 1f / 60f;
             GUI.Shown.Clear();
             Log.Clear();
+            _nextFrame.Clear();
             Resetting?.Invoke();
         }
 
@@ -66,8 +67,29 @@ namespace UnityEngine
             }
         }
 
+        private static readonly List<System.Action> _nextFrame = new List<System.Action>();
+
+        // For the stand-ins whose answer comes on the next frame: each runs at the next Frame, an exception logged alone.
+        internal static void NextFrame(System.Action action)
+        {
+            _nextFrame.Add(action);
+        }
+
         internal static void RaiseFrame()
         {
+            System.Action[] due = _nextFrame.ToArray();
+            _nextFrame.Clear();
+            foreach (System.Action action in due)
+            {
+                try
+                {
+                    action();
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
             try
             {
                 Frame?.Invoke();

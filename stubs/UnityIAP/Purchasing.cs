@@ -128,7 +128,6 @@ namespace UnityEngine.Purchasing
             {
                 TestApprovePurchases = false;
                 TestPrices.Clear();
-                Store.Pending.Clear();
             };
         }
 
@@ -171,28 +170,7 @@ namespace UnityEngine.Purchasing
     // The store's controller and extensions; a purchase is answered on the next frame.
     internal class Store : IStoreController, IExtensionProvider, IAppleExtensions
     {
-        internal static readonly List<System.Action> Pending = new List<System.Action>();
         private readonly IStoreListener _listener;
-
-        static Store()
-        {
-            Host.Frame += () =>
-            {
-                System.Action[] due = Pending.ToArray();
-                Pending.Clear();
-                foreach (System.Action action in due)
-                {
-                    try
-                    {
-                        action();
-                    }
-                    catch (System.Exception e)
-                    {
-                        Debug.LogException(e);
-                    }
-                }
-            };
-        }
 
         internal Store(IStoreListener listener, ProductCollection products)
         {
@@ -205,7 +183,7 @@ namespace UnityEngine.Purchasing
         public void InitiatePurchase(Product product)
         {
             Debug.Log("UnityIAP: InitiatePurchase " + product.definition.id);
-            Pending.Add(() =>
+            Host.NextFrame(() =>
             {
                 if (StandardPurchasingModule.TestApprovePurchases)
                 {
