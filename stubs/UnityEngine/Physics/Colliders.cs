@@ -4,20 +4,9 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
-        private bool _enabled = true;
-        private bool _isTrigger;
+        public bool enabled { get; set; } = true;
 
-        public bool enabled
-        {
-            get { return _enabled; }
-            set { _enabled = value; }
-        }
-
-        public bool isTrigger
-        {
-            get { return _isTrigger; }
-            set { _isTrigger = value; }
-        }
+        public bool isTrigger { get; set; }
 
         // The rigidbody that carries it: on its own object or a parent.
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
@@ -97,8 +86,6 @@ namespace UnityEngine
     public class WheelCollider : Collider
     {
         private float _radius = 0.5f;
-        private float _motorTorque;
-        private float _brakeTorque;
         private float _steerAngle;
 
         public float radius
@@ -107,17 +94,9 @@ namespace UnityEngine
             set { _radius = value; }
         }
 
-        public float motorTorque
-        {
-            get { return _motorTorque; }
-            set { _motorTorque = value; }
-        }
+        public float motorTorque { get; set; }
 
-        public float brakeTorque
-        {
-            get { return _brakeTorque; }
-            set { _brakeTorque = value; }
-        }
+        public float brakeTorque { get; set; }
 
         public float steerAngle
         {

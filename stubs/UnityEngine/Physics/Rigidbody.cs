@@ -12,11 +12,9 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         private Vector3 _velocity;
-        private Vector3 _angularVelocity;
         private float _mass = 1f;
         private Vector3 _centerOfMass;
         private bool _isKinematic;
-        private bool _useGravity = true;
 
         public Vector3 velocity
         {
@@ -24,11 +22,7 @@ namespace UnityEngine
             set { _velocity = value; }
         }
 
-        public Vector3 angularVelocity
-        {
-            get { return _angularVelocity; }
-            set { _angularVelocity = value; }
-        }
+        public Vector3 angularVelocity { get; set; }
 
         public float mass
         {
@@ -48,11 +42,7 @@ namespace UnityEngine
             set { _isKinematic = value; }
         }
 
-        public bool useGravity
-        {
-            get { return _useGravity; }
-            set { _useGravity = value; }
-        }
+        public bool useGravity { get; set; } = true;
 
         public Quaternion rotation
         {

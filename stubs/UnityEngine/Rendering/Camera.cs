@@ -13,7 +13,6 @@ namespace UnityEngine
         private float _fieldOfView = 60f;
         private float _nearClipPlane = 0.3f;
         private float _farClipPlane = 1000f;
-        private float _orthographicSize = 5f;
 
         // The first enabled camera tagged "MainCamera", as Unity finds it.
         public static Camera main
@@ -31,11 +30,7 @@ namespace UnityEngine
             }
         }
 
-        public float orthographicSize
-        {
-            get { return _orthographicSize; }
-            set { _orthographicSize = value; }
-        }
+        public float orthographicSize { get; set; } = 5f;
 
         public float aspect => (float)Screen.width / Screen.height;
 

@@ -55,12 +55,6 @@ namespace UnityEngine
 
     public class Mesh : Object
     {
-        private Bounds _bounds;
-
-        public Bounds bounds
-        {
-            get { return _bounds; }
-            set { _bounds = value; }
-        }
+        public Bounds bounds { get; set; }
     }
 }

@@ -3,19 +3,12 @@ namespace UnityEngine
 {
     public class Canvas : Behaviour
     {
-        private int _sortingOrder;
-
-        public int sortingOrder
-        {
-            get { return _sortingOrder; }
-            set { _sortingOrder = value; }
-        }
+        public int sortingOrder { get; set; }
     }
 
     public class CanvasGroup : Behaviour
     {
         private float _alpha = 1f;
-        private bool _blocksRaycasts = true;
 
         public float alpha
         {
@@ -23,10 +16,6 @@ namespace UnityEngine
             set { _alpha = Mathf.Clamp01(value); }
         }
 
-        public bool blocksRaycasts
-        {
-            get { return _blocksRaycasts; }
-            set { _blocksRaycasts = value; }
-        }
+        public bool blocksRaycasts { get; set; } = true;
     }
 }

@@ -17,24 +17,12 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        private Sprite _sprite;
-
-        public Sprite sprite
-        {
-            get { return _sprite; }
-            set { _sprite = value; }
-        }
+        public Sprite sprite { get; set; }
     }
 
     public class RawImage : Graphic
     {
-        private Texture _texture;
-
-        public Texture texture
-        {
-            get { return _texture; }
-            set { _texture = value; }
-        }
+        public Texture texture { get; set; }
     }
 
     public class Button : MonoBehaviour
@@ -43,13 +31,7 @@ namespace UnityEngine.UI
         {
         }
 
-        private ButtonClickedEvent _onClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return _onClick; }
-            set { _onClick = value; }
-        }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
     // The value stays within 0..maxValue, as Unity's slider keeps it within its range.
