@@ -1,9 +1,15 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using ru.alvivex.multiplayer_cars.Data.Static.Chest;
+using ru.alvivex.multiplayer_cars.UI.MainMenu;
 using ru.alvivex.multiplayer_cars.UI.Windows;
+using ru.alvivex.multiplayer_cars.Utils;
 using Tests.Support;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using Xunit;
 
 namespace Tests.MainMenu
@@ -29,6 +35,30 @@ namespace Tests.MainMenu
             Host.Run(0.6f);
             Assert.Equal(("160", "15"), (Text("SoftMoney.CountField"), Text("HardMoney.CountField")));
             AssertNoException();
+        }
+
+        // The listeners of the engine stand-in's event whose target is the given script.
+        private static int Listening(UnityEventBase unityEvent, object target) =>
+            ((List<System.Delegate>)typeof(UnityEventBase).GetField("Listeners", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(unityEvent)).Count(listener => listener.Target == target);
+
+        [Fact]
+        public void TypingANameWhileTheChestsWaitLeavesEachChestScreenListeningOnce()
+        {
+            EnterMainMenu(() => JsonUtility.FromJsonOverwrite("{\"_chests\":[{\"Ident\":\"retention\",\"Tries\":1,\"LastUpdateTime\":"
+                + TimeUtils.EpochNow + "}]}", Manager.Dynamic.Chests));
+            var name = Find("UserNameInputField").GetComponent<TMP_InputField>();
+            var chests = Object.FindObjectsOfType<BaseChestMainMenuManager>();
+
+            foreach (char letter in "abcdefghijklmnopqrst")
+            {
+                name.text += letter;
+                Host.Run(0.5f);
+                Assert.All(chests, chest => Assert.Equal((1, 1),
+                    (Listening(Manager.Dynamic.God.UserDataChangedEvent, chest), Listening(Manager.ChestsManager.onUpdated, chest))));
+            }
+            Assert.Equal(2, chests.Length);
+            Assert.Equal("abcdefghijklmnopqrst", Manager.Dynamic.God.Name);
         }
 
         [Theory]

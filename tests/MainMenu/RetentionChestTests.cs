@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ru.alvivex.multiplayer_cars.UI.Windows.Shop;
 using ru.alvivex.multiplayer_cars.Utils;
 using Tests.Support;
 using UnityEngine;
@@ -39,6 +40,21 @@ namespace Tests.MainMenu
             Assert.False(Find("OpenRetentionChestMenu").activeSelf || Find("RewardRetentionChestMenu").activeSelf);
             Assert.Contains("Log: RateBox: Show", Host.Log);
             Assert.Matches(@"^Free chest<br>In 0[34]:\d\d:\d\d$", Text("RetentionChest.Popup.Panel.Text"));
+            AssertNoException();
+        }
+
+        [Fact]
+        public void AfterTheFreeChestOneTapOnTheCoinCounterOpensOneShop()
+        {
+            EnterMainMenu();
+            Host.Click(Find("RetentionChest.Body"));
+            Host.Run(1);
+            Host.Click(Find("RetentionChest.Body"));
+            Host.Run(10);
+
+            Click("SoftMoney.Button");
+
+            Assert.Single(Object.FindObjectsOfType<SoftMoneyShopWindow>());
             AssertNoException();
         }
 

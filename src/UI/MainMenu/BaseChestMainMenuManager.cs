@@ -40,6 +40,7 @@ namespace ru.alvivex.multiplayer_cars.UI.MainMenu
 
         void AddListeners()
         {
+            RemoveListeners();
             GameManager.instance.ChestsManager.onUpdated.AddListener(InitChest);
             GameManager.instance.Dynamic.God.UserDataChangedEvent.AddListener(InitChest);
         }

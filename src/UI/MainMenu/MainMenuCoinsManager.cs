@@ -381,6 +381,7 @@ namespace ru.alvivex.multiplayer_cars.UI.MainMenu
 
         public void StartUpdateSoftMoney(float updateTime = 1f)
         {
+            GameObjectUtils.FindDescendentTransformByPath(gameObject.transform, "SoftMoney.Button").GetComponent<Button>().onClick.RemoveListener(OpenSoftMoneyShopWindow);
             GameObjectUtils.FindDescendentTransformByPath(gameObject.transform, "SoftMoney.Button").GetComponent<Button>().onClick.AddListener(OpenSoftMoneyShopWindow);
             _softMoneyTextField = GameObjectUtils.FindDescendentTransformByPath(gameObject.transform, "SoftMoney.CountField").GetComponent<TextMeshProUGUI>();
             GameManager.instance.Dynamic.God.UserDataChangedEvent.AddListener(BaseUpdateSoftMoney);
