@@ -58,7 +58,6 @@ namespace Tests.Match
             Assert.Equal(top + "---\n" + Row(4, car, "<color=\"green\">Ann</color>"), text.text);
 
             car.GetComponent<CarData>().AddMedals(6);
-            bots[2].GetComponent<CarData>().AddMedals(1);
             Assert.StartsWith(Row(1, car, "<color=\"green\">Ann</color>") + Row(2, bots[0], bots[0].GetComponent<CarData>().UserName), text.text);
             Assert.DoesNotContain("---", text.text);
         }

@@ -65,6 +65,24 @@ namespace Tests.Match
             AssertNoException();
         }
 
+        [Fact]
+        public void TheSpeedUpPlatformSendsThePlayersCarAndABotOnFaster()
+        {
+            GameObject car = PlayCity(out GameObject bot);
+            foreach (GameObject c in new[] { car, bot })
+            {
+                var body = c.GetComponentInChildren<Rigidbody>();
+                Vector3 forward = c.transform.forward;
+                body.velocity = forward * 6;
+
+                Host.Trigger(Find("SpeedUpPlatform"), Level.Body(c));
+                Host.Run(0.5f);
+
+                Assert.InRange(Vector3.Dot(body.velocity, forward), 10, 20);
+            }
+            AssertNoException();
+        }
+
         [Theory]
         [InlineData("FireBall")]
         [InlineData("Mine")]

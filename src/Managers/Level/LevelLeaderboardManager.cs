@@ -35,6 +35,10 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 				SingletonBehaviour<GameManager>.instance.GameServer.RoomConnected.AddListener(OnRoomConnected);
 			}
 
+			// The player's car and the first bot are added before this Start runs.
+			foreach (GameObject car in SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.GetAllCars()) {
+				car.GetComponent<CarData>().MedalsCountChangedEvent += OnMedalsCountChanged;
+			}
 			SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.CarAddedEvent.AddListener(OnCarAdded);
 			SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.CarRemovedEvent.AddListener(OnCarRemoved);
 		}
