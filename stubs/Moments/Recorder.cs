@@ -1,6 +1,8 @@
-// Stand-in for the Moments GIF recorder (Moments.Recorder): keeps blank frames while recording; Save reports a file on a later frame.
+// Stand-in for the Moments GIF recorder (Moments.Recorder): keeps blank frames while recording; Save writes them as an animated GIF (SixLabors.ImageSharp) and reports the file on a later frame.
 using System.Collections;
 using System.Collections.Generic;
+using SixLabors.ImageSharp;
+using SixLabors.ImageSharp.PixelFormats;
 using UnityEngine;
 
 namespace Moments
@@ -11,6 +13,7 @@ namespace Moments
         private int _height = 200;
         private int _fps = 15;
         private float _bufferSize = 3f;
+        private int _repeat;
         private bool _recording;
         private float _time;
         private readonly Queue<Texture> _frames = new Queue<Texture>();
@@ -20,13 +23,15 @@ namespace Moments
         public Texture[] Frames => _frames.ToArray();
 
         // The tenth argument's meaning is not known from the caller; the stand-in ignores it,
-        // and the camera, material, auto aspect, repeat and quality, which only shape the image.
+        // and the camera, material, auto aspect and quality, which only shape the image.
+        // repeat: -1 plays once, 0 loops for ever, n repeats n times.
         public void Setup(Camera camera, Material material, bool autoAspect, int width, int height, int fps, float bufferSize, int repeat, int quality, int extra)
         {
             _width = width;
             _height = height;
             _fps = fps;
             _bufferSize = bufferSize;
+            _repeat = repeat;
             _recording = false;
             _time = 0f;
             _frames.Clear();
@@ -56,6 +61,19 @@ namespace Moments
         private IEnumerator SaveLater(string path)
         {
             yield return null;
+            using (var gif = new Image<Rgba32>(_width, _height))
+            {
+                gif.Metadata.GetGifMetadata().RepeatCount = (ushort)(_repeat < 0 ? 1 : _repeat);
+                for (int i = 1; i < _frames.Count; i++)
+                {
+                    gif.Frames.CreateFrame();
+                }
+                foreach (ImageFrame<Rgba32> frame in gif.Frames)
+                {
+                    frame.Metadata.GetGifMetadata().FrameDelay = 100 / _fps;
+                }
+                gif.SaveAsGif(path);
+            }
             Debug.Log("Moments: saved " + _frames.Count + " frames of " + _width + "x" + _height + " to " + path);
             if (OnFileSaved != null)
             {

@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using ru.alvivex.multiplayer_cars.Data.Static.Car;
 using ru.alvivex.multiplayer_cars.Data.Static.Chest;
 using ru.alvivex.multiplayer_cars.Level.Cars;
@@ -75,7 +77,14 @@ namespace Tests.Results
             Assert.NotNull(Object.FindObjectOfType<BlockWindow>());
             Host.Run(0.5f);
             Assert.Null(Object.FindObjectOfType<BlockWindow>());
-            Assert.Single(Host.Log, l => l.Contains("NativeShare: Share") && l.Contains(".gif (image/gif)"));
+            string shared = Assert.Single(Host.Log, l => l.Contains("NativeShare: Share") && l.Contains(".gif (image/gif)"));
+            string path = Regex.Match(shared, @"files=(.*\.gif) \(image/gif\)$").Groups[1].Value;
+            using (var gif = SixLabors.ImageSharp.Image.Load(path))
+            {
+                var gifs = Manager.GifManager;
+                Assert.Equal((gifs.LastGifFrames.Length, gifs.GifWidth, gifs.GifHeight), (gif.Frames.Count, gif.Width, gif.Height));
+            }
+            File.Delete(path);
             Assert.Equal(130, user.SoftMoney);
             Assert.False(Shown(window, "ShareReplayPanel"));
             Assert.True(Shown(window, "ShareReplayResultPanel"));
