@@ -5,7 +5,6 @@ using System.Reflection;
 using ru.alvivex.multiplayer_cars.Data.Static.Chest;
 using ru.alvivex.multiplayer_cars.UI.MainMenu;
 using ru.alvivex.multiplayer_cars.UI.Windows;
-using ru.alvivex.multiplayer_cars.Utils;
 using Tests.Support;
 using TMPro;
 using UnityEngine;
@@ -45,8 +44,7 @@ namespace Tests.MainMenu
         [Fact]
         public void TypingANameWhileTheChestsWaitLeavesEachChestScreenListeningOnce()
         {
-            EnterMainMenu(() => JsonUtility.FromJsonOverwrite("{\"_chests\":[{\"Ident\":\"retention\",\"Tries\":1,\"LastUpdateTime\":"
-                + TimeUtils.EpochNow + "}]}", Manager.Dynamic.Chests));
+            EnterMainMenu(() => OpenedSecondsAgo(0));
             var name = Find("UserNameInputField").GetComponent<TMP_InputField>();
             var chests = Object.FindObjectsOfType<BaseChestMainMenuManager>();
 

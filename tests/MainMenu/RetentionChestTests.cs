@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ru.alvivex.multiplayer_cars.UI.Windows.Shop;
-using ru.alvivex.multiplayer_cars.Utils;
 using Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -61,8 +60,6 @@ namespace Tests.MainMenu
         [Fact]
         public void AWaitingChestCountsDownEverySecondUntilItCanBeCollected()
         {
-            void OpenedSecondsAgo(uint seconds) => JsonUtility.FromJsonOverwrite("{\"_chests\":[{\"Ident\":\"retention\",\"Tries\":1,\"LastUpdateTime\":"
-                + (TimeUtils.EpochNow - seconds) + "}]}", Manager.Dynamic.Chests);
             EnterMainMenu(() => OpenedSecondsAgo(10800));
             Assert.Matches(@"^Free chest<br>In (01:00:00|00:59:5\d)$", Text("RetentionChest.Popup.Panel.Text"));
 

@@ -30,6 +30,10 @@ namespace Tests.Support
             Host.Step();
         }
 
+        /// <summary>The saved chests: the free (retention) chest, opened once that many seconds ago.</summary>
+        protected static void OpenedSecondsAgo(uint seconds) => JsonUtility.FromJsonOverwrite("{\"_chests\":[{\"Ident\":\"retention\",\"Tries\":1,\"LastUpdateTime\":"
+            + (TimeUtils.EpochNow - seconds) + "}]}", Manager.Dynamic.Chests);
+
         protected static string Text(string path) => Find(path).GetComponent<TextMeshProUGUI>().text;
 
         protected static void Click(string path) => Find(path).GetComponent<Button>().onClick.Invoke();
