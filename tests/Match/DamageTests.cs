@@ -1,6 +1,7 @@
 using ru.alvivex.multiplayer_cars.Level.Cars;
 using ru.alvivex.multiplayer_cars.Level.Loot;
 using ru.alvivex.multiplayer_cars.UI.Windows;
+using ru.alvivex.multiplayer_cars.Utils;
 using Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -61,6 +62,23 @@ namespace Tests.Match
             health.Damage(10, false);
             Assert.Equal(80, health.CurrentHealth);
             Assert.Equal(0, damaged);
+            AssertNoException();
+        }
+
+        [Fact]
+        public void AHitFlashesTheCarAndGivesEachRendererItsOwnMaterialBack()
+        {
+            GameObject car = PlayCity();
+            Renderer body = Level.Body(car).GetComponent<Renderer>();
+            Renderer top = GameObjectUtils.FindDescendentTransform(car.transform, "Top").gameObject.AddComponent<MeshRenderer>();
+            Material bodyMaterial = body.sharedMaterial, topMaterial = top.sharedMaterial;
+
+            car.GetComponent<Health>().Damage(10, false);
+            Assert.NotSame(bodyMaterial, body.sharedMaterial);
+            Assert.Same(body.sharedMaterial, top.sharedMaterial);
+            Host.Run(1);
+            Assert.Same(bodyMaterial, body.sharedMaterial);
+            Assert.Same(topMaterial, top.sharedMaterial);
             AssertNoException();
         }
 

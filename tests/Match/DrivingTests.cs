@@ -17,6 +17,9 @@ namespace Tests.Match
             GameObject car = PlayCity();
             var moveable = car.GetComponent<MoveableCar>();
             var input = Manager.CurrentLevel.LevelInputManager;
+            // A new skin replaces the first one; the car drives the new one's wheels.
+            car.GetComponent<CarData>().StaticIdent = "muscle";
+            moveable.maxRotate = 2;
 
             Host.SetAxis("Vertical", 1);
             Host.SetAxis("Horizontal", 1);
@@ -29,6 +32,11 @@ namespace Tests.Match
             Assert.Equal(-moveable.maxSteer, Wheel(car, "Front Left").steerAngle, 3);
             Assert.Equal(moveable.maxAccel, Wheel(car, "Rear Right").motorTorque, 3);
             Assert.Equal(0, Wheel(car, "Rear Right").brakeTorque);
+            Assert.Equal(0, Wheel(car, "Front Left").brakeTorque);
+            // Held left while standing: maxRotate degrees of yaw each physics step.
+            Vector3 heading = car.transform.forward;
+            Host.Run(0.2f);
+            Assert.Equal(20, Vector3.Angle(heading, car.transform.forward), 0);
 
             Host.PointerUp(input.LeftButton.gameObject);
             Host.SetAxis("Horizontal", 0.5f);

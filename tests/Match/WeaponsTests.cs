@@ -92,6 +92,8 @@ namespace Tests.Match
             GameObject owner = Level.Bots()[0], target = Level.Bots()[1];
             owner.transform.position = new Vector3(0, 0, 0.5f);
             target.transform.position = Vector3.zero;
+            // The target's body is built from two colliders: it is still hit once.
+            Level.Body(target).AddComponent<BoxCollider>();
             var data = Manager.Static.GetBulletByIdent(ident);
             GameObject bullet = Object.Instantiate(data.Prefab, new Vector3(0, 0, -0.5f), Quaternion.identity);
             bullet.GetComponent<Bullet>().BulletStaticData = data;
@@ -109,15 +111,22 @@ namespace Tests.Match
         [Fact]
         public void ARocketTurnsTowardTheNearestOtherCar()
         {
-            GameObject car = Play();
-            GameObject near = Level.Bots()[0], far = Level.Bots()[1];
-            car.transform.position = Vector3.zero;
+            PlayCity();
+            GameObject owner = Level.Bots()[0];
+            // The owner's car is built from several colliders, all in the seek radius.
+            for (int i = 0; i < 4; i++)
+            {
+                Level.Body(owner).AddComponent<BoxCollider>();
+            }
+            Host.Run(1.5f);
+            GameObject near = Level.Bots()[1], far = Level.Bots()[2];
+            owner.transform.position = Vector3.zero;
             near.transform.position = new Vector3(10, 0, 0);
             far.transform.position = new Vector3(-12, 0, 0);
             var data = Manager.Static.GetBulletByIdent("Rocket");
             GameObject rocket = Object.Instantiate(data.Prefab, new Vector3(0, 0, 1), Quaternion.identity);
             rocket.GetComponent<Bullet>().BulletStaticData = data;
-            rocket.GetComponent<Bullet>().Owner = car;
+            rocket.GetComponent<Bullet>().Owner = owner;
 
             Host.Run(0.5f);
             Assert.InRange(rocket.transform.forward.x, 0.1f, 1);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ru.alvivex.multiplayer_cars.Level.Cars.Utils;
 using ru.alvivex.multiplayer_cars.Utils;
 using UnityEngine;
@@ -33,10 +34,12 @@ namespace ru.alvivex.multiplayer_cars.Level.Bullets
                     Physics.OverlapSphere(position, Radius,
                     Layers.onlyIncluding((int)Data.Static.Layers.Cars, (int)Data.Static.Layers.Ground, (int)Data.Static.Layers.NitroTriggers));
 
+            // A car built from several colliders is damaged and pushed once.
+            var hitBodies = new HashSet<Rigidbody>();
             foreach (Collider hit in colliders)
             {
                 var rigidbody = hit.GetComponentInParent<Rigidbody>();
-                if (rigidbody != null && Damage(rigidbody.gameObject.transform.parent.gameObject))
+                if (rigidbody != null && hitBodies.Add(rigidbody) && Damage(rigidbody.gameObject.transform.parent.gameObject))
                     rigidbody.AddExplosionForce(Force, position, Radius, 0f);
             }
             

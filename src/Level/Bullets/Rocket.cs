@@ -17,14 +17,15 @@ namespace ru.alvivex.multiplayer_cars.Level.Bullets
         new void Awake()
         {
             base.Awake();
-            _tempColliders = new Collider[GameManager.instance.Static.GameParams.MaxRoomPlayers];
+            // Room for several colliders per player's car, the owner's own among them.
+            _tempColliders = new Collider[GameManager.instance.Static.GameParams.MaxRoomPlayers * 16];
         }
 
         protected new void FixedUpdate()
         {
             if (!_target)
             {
-                int size = Physics.OverlapSphereNonAlloc(transform.position, SeekRadius, _tempColliders, Layers.onlyIncluding((int) Data.Static.Layers.Cars, (int) Data.Static.Layers.Ground));
+                int size = Physics.OverlapSphereNonAlloc(transform.position, SeekRadius, _tempColliders, Layers.onlyIncluding((int) Data.Static.Layers.Cars));
                 if (size > 0)
                 {
                     float min = float.MaxValue;

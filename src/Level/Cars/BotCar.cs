@@ -59,9 +59,8 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars {
             _moveableCar = gameObject.GetComponent<MoveableCar>();
             _battleCar = gameObject.GetComponent<BattleCar>();
             _tempPath = new NavMeshPath();
-            // The buffer holds MaxRoomPlayers colliders. Overlap queries that find more are cut
-            // off at that many.
-            _tempColliders = new Collider[SingletonBehaviour<GameManager>.instance.Static.GameParams.MaxRoomPlayers];
+            // The buffer has room for several colliders per player's car, the bot's own among them.
+            _tempColliders = new Collider[SingletonBehaviour<GameManager>.instance.Static.GameParams.MaxRoomPlayers * 16];
 
             UpdateCurrentState(BotState.Default, null);
         }
@@ -180,6 +179,9 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars {
         }
 
         private void OnDrawGizmos() {
+            // Outside play mode Awake has not made the path.
+            if (_tempPath == null)
+                return;
             for (int i = 0; i < _tempPath.corners.Length - 1; i++)
             {
                 DrawArrow.ForGizmoLine(_tempPath.corners[i], _tempPath.corners[i + 1], Color.red, 0.25f, 20f, 1f);
@@ -205,11 +207,11 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars {
             if (_currentTarget != null)
             {
                 var target = _currentTarget.transform.position;
-                // The path starts one unit ahead of the car. The last corner is the target itself
-                // on the navmesh, so the car aims straight at it.
+                // The path starts one unit ahead of the car. The car aims at the corner after the
+                // start, so it follows the path around obstacles.
                 if (NavMesh.CalculatePath(transform.position + transform.forward, target, NavMesh.AllAreas, _tempPath))
                 {
-                    _nextSubTarget = _tempPath.corners[_tempPath.corners.Length - 1];
+                    _nextSubTarget = _tempPath.corners[1];
                 }
                 else
                 {

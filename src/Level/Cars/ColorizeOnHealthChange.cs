@@ -8,7 +8,7 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars
 {
     /// <summary>
     /// Flashes the car's renderers on layers 9 and 10 towards Color each time Health reports
-    /// damage. Afterwards it puts their shared material back.
+    /// damage. Afterwards it puts each renderer's own material back.
     /// </summary>
     [RequireComponent(typeof(Health))]
     public class ColorizeOnHealthChange : MonoBehaviour
@@ -19,6 +19,7 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars
         private Material _colorMaterial;
         private int _layer;
         private List<Tweener> _tweens = new List<Tweener>();
+        private Dictionary<Renderer, Material> _baseMaterials = new Dictionary<Renderer, Material>();
 
         private void Awake()
         {
@@ -50,6 +51,7 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars
         private void OnDestroy()
         {
             clearTweens();
+            Destroy(_colorMaterial);
             _health.OnDamaged.RemoveListener(OnDamaged);
             _health = null;
         }
@@ -73,6 +75,7 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars
             {
                 if (checkRenderer(renderer))
                 {
+                    _baseMaterials[renderer] = renderer.sharedMaterial;
                     renderer.material = _colorMaterial;
                 }
             }
@@ -88,16 +91,16 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars
 
         /// <summary>
         /// Runs when a tween ends on its own and when clearTweens forces it to finish. Either way
-        /// every matching renderer returns to the shared material.
+        /// every matching renderer returns to the material it had before the flash.
         /// </summary>
         private void OnTweenComplete()
         {
             var renderers = GetComponentsInChildren<Renderer>();
             foreach (var renderer in renderers)
             {
-                if (checkRenderer(renderer))
+                if (checkRenderer(renderer) && _baseMaterials.TryGetValue(renderer, out var baseMaterial))
                 {
-                    renderer.material = _baseMaterial;
+                    renderer.material = baseMaterial;
                 }
             }
         }

@@ -151,15 +151,15 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars
             var rotateMod = 1f - Mathf.Min(velocity / MaxSpeedToRotate, 1.0f);
             // The eased value is scaled by maxRotate and used as yaw degrees per step.
             Rotate = 
-                MathUtils.LinearInterpolate(Rotate, 0.0f, SteerTarget * rotateMod, RotateSpeed, fixedDeltaTime) * maxRotate;
+                MathUtils.LinearInterpolate(Rotate, 0.0f, SteerTarget * rotateMod, RotateSpeed, fixedDeltaTime);
             
             UpdateMove();
             UpdateWheels();
             
-            // The root takes the child rigidbody's pose plus Rotate degrees of yaw, then the child
+            // The root takes the child rigidbody's pose plus Rotate * maxRotate degrees of yaw, then the child
             // is reset to the root's origin. This moves physics motion up to the root and keeps
             // the body from drifting away from it.
-            _tempVector3.y = Rotate;
+            _tempVector3.y = Rotate * maxRotate;
             var sourceTransform = _rigidbody.transform;
             transform.SetPositionAndRotation(sourceTransform.position, sourceTransform.rotation * Quaternion.Euler(_tempVector3));
             
@@ -184,9 +184,11 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars
 
         private void UpdateMove()
         {
+            // The front wheels' idle brake comes off here, driven or not; no acceleration puts it back.
             foreach (var wheel in _wheelCollidersFront)
             {
                 wheel.steerAngle = Steer;
+                wheel.brakeTorque = 0.0f;
             }
             
             // No acceleration brakes all four wheels with maxBrake and removes drive torque.

@@ -31,8 +31,8 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars
             if (newStaticIdent != null)
             {
                 // Replaces the skin, then re-initialises each component that caches references
-                // into it.
-                Destroy(_car);
+                // into it. The old skin goes at once, so those lookups find only the new one.
+                DestroyImmediate(_car);
                 var staticData = GameManager.instance.Static.GetCarByIdent(newStaticIdent);
                 _car = Instantiate(staticData.Prefab, gameObject.transform);
                 GetComponent<MoveableCar>().Init();
