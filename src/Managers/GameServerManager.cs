@@ -304,8 +304,8 @@ namespace ru.alvivex.multiplayer_cars.Managers
             options.DeleteNullProperties = true;
             options.IsOpen = true;
             options.MaxPlayers = GameManager.instance.Static.GameParams.MaxRealUsersInNewRoom;
-            // The room name is the scene name plus the current second (0 to 59).
-            PhotonNetwork.CreateRoom(sceneName + "_" + DateTime.Now.Second, options, TypedLobby.Default);
+            // The room name is the scene name plus a new GUID, so rooms made at the same time differ.
+            PhotonNetwork.CreateRoom(sceneName + "_" + Guid.NewGuid(), options, TypedLobby.Default);
         }
 
 

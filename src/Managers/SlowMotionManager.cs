@@ -39,9 +39,11 @@ namespace ru.alvivex.multiplayer_cars.Managers
 
         void TweenTime(float timeScale, float time)
         {
-            // Tweening to the scale already in effect is skipped.
+            // Tweening to the scale already in effect is skipped; a tween still on its way to
+            // another scale stops there.
             if (FloatComparer.AreEqual(Time.timeScale, timeScale, 0.00001f))
             {
+                _currentTween?.Kill();
                 return;
             }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using ru.alvivex.multiplayer_cars.Level.Bullets;
 using ru.alvivex.multiplayer_cars.Level.Cars;
 using ru.alvivex.multiplayer_cars.Utils;
@@ -119,7 +120,8 @@ namespace Tests.Match
                 Level.Body(owner).AddComponent<BoxCollider>();
             }
             Host.Run(1.5f);
-            GameObject near = Level.Bots()[1], far = Level.Bots()[2];
+            GameObject[] others = Level.Bots().Where(b => b != owner).ToArray();
+            GameObject near = others[0], far = others[1];
             owner.transform.position = Vector3.zero;
             near.transform.position = new Vector3(10, 0, 0);
             far.transform.position = new Vector3(-12, 0, 0);

@@ -64,6 +64,11 @@ namespace Tests.Results
             Assert.Equal(133, user.SoftMoney);
             Assert.False(Shown(window, "IncreaseScorePanel"));
             Assert.True(Shown(window, "IncreaseScoreResultPanel"));
+
+            // A later rewarded video grants no second chest.
+            Manager.AdsManager.ShowVideo();
+            Host.Run(0.1f);
+            Assert.Equal(133, user.SoftMoney);
             AssertNoException();
         }
 
@@ -88,6 +93,12 @@ namespace Tests.Results
             Assert.Equal(130, user.SoftMoney);
             Assert.False(Shown(window, "ShareReplayPanel"));
             Assert.True(Shown(window, "ShareReplayResultPanel"));
+
+            // Sharing again grants no second chest.
+            Manager.GifManager.SaveAndShareGif();
+            Host.Run(0.5f);
+            Assert.Equal(130, user.SoftMoney);
+            File.Delete(Regex.Match(Host.Log.Last(l => l.Contains("NativeShare: Share")), @"files=(.*\.gif) \(image/gif\)$").Groups[1].Value);
             AssertNoException();
         }
 

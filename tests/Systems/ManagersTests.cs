@@ -76,7 +76,7 @@ namespace Tests.Systems
         }
 
         [Fact]
-        public void ATweenToTheScaleInForceIsSkippedAndLeavesTheRunningOne()
+        public void ATweenToTheScaleInForceIsSkippedAndStopsTheRunningOne()
         {
             SlowMotionManager slowMotion = Start().SlowMotion;
 
@@ -84,7 +84,7 @@ namespace Tests.Systems
             slowMotion.DisableSlowMotion();
             Host.Run(8);
 
-            Assert.Equal(0.05f, Time.timeScale, 0.002f);
+            Assert.Equal(1f, Time.timeScale, 0.002f);
         }
 
         // One 10 s window at each frame rate; returns the quality level after each.

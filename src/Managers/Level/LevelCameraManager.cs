@@ -51,6 +51,10 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
                 prevVirtualCamera = _mainVirtualCamera2;
             }
 
+            if (_target != null)
+            {
+                _target.GetComponent<Health>().OnDamaged.RemoveListener(OnDamagedEvent);
+            }
             _target = target;
             _currentVirtualCamera.Follow = _target.transform;
             _currentVirtualCamera.LookAt = _target.transform;
@@ -61,8 +65,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
             prevVirtualCamera.gameObject.SetActive(false);
             _currentVirtualCamera.gameObject.SetActive(true);
 
-            // The damage listener is added to each new target without being removed from the old
-            // one.
+            // The damage listener moves from the old target to the new one.
             _target.GetComponent<Health>().OnDamaged.AddListener(OnDamagedEvent);
         }
 

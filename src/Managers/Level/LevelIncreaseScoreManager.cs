@@ -71,6 +71,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 
 
 		private void OnGifShared() {
+			SingletonBehaviour<GameManager>.instance.GifManager.OnGifSavedAndShared.RemoveListener(OnGifShared);
 			Data.Dynamic.User.UserData user = SingletonBehaviour<GameManager>.instance.Dynamic.God;
 			Data.Static.Chest.ChestStaticData data = SingletonBehaviour<GameManager>.instance.Static.GameParams.GetShareRewardChestData();
 			SingletonBehaviour<GameManager>.instance.ChestsManager.AddChestToUser(data, user);
@@ -83,6 +84,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 		/// the chest is added.
 		/// </summary>
 		private void OnAdsShown() {
+			SingletonBehaviour<GameManager>.instance.AdsManager.VideoShown.RemoveListener(OnAdsShown);
 			Data.Dynamic.User.UserData user = SingletonBehaviour<GameManager>.instance.Dynamic.God;
 			Data.Static.Chest.ChestStaticData data = SingletonBehaviour<GameManager>.instance.Static.GameParams.GetAdsRewardChestData();
 			SingletonBehaviour<GameManager>.instance.ChestsManager.AddChestToUser(data, user);

@@ -46,8 +46,11 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 
 		private void OnDestroy() {
 			SingletonBehaviour<GameManager>.instance.GameServer.RoomConnected.RemoveListener(OnRoomConnected);
-			SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.CarAddedEvent.RemoveListener(OnCarAdded);
-			SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.CarRemovedEvent.RemoveListener(OnCarRemoved);
+			// LevelManager may be gone first and have cleared CurrentLevel.
+			if (SingletonBehaviour<GameManager>.instance.CurrentLevel) {
+				SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.CarAddedEvent.RemoveListener(OnCarAdded);
+				SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.CarRemovedEvent.RemoveListener(OnCarRemoved);
+			}
 		}
 
 
@@ -88,7 +91,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 			cars.Sort(delegate (GameObject carA, GameObject carB) {
 				CarData dataA = carA.GetComponent<CarData>();
 				CarData dataB = carB.GetComponent<CarData>();
-				if (dataA != dataB) {
+				if (dataA.Medals != dataB.Medals) {
 					return dataB.Medals - dataA.Medals;
 				}
 				return String.Compare(dataB.UserName, dataA.UserName, StringComparison.OrdinalIgnoreCase);

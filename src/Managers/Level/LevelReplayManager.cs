@@ -28,7 +28,10 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 
 
 		private void OnDestroy() {
-			SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.CarRemovedEvent.RemoveListener(OnCarRemoved);
+			// LevelManager may be gone first and have cleared CurrentLevel.
+			if (SingletonBehaviour<GameManager>.instance.CurrentLevel) {
+				SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.CarRemovedEvent.RemoveListener(OnCarRemoved);
+			}
 			SingletonBehaviour<GameManager>.instance.GameServer.RoomConnected.RemoveListener(OnRoomConnected);
 		}
 
