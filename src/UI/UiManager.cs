@@ -35,10 +35,10 @@ namespace ru.alvivex.multiplayer_cars.UI
     public GameObject OpenWindow(GameObject window)
     {
       bool animateWithShield = false;
-      // Stops a running shield fade first, so a closing fade's OnComplete cannot deactivate the
-      // shield after a new window has opened.
+      // Finishes a running shield fade first, so a closing fade's OnComplete cannot deactivate
+      // the shield after a new window has opened, and a faded-out shield is faded in again below.
       if (_shieldTweener != null) {
-        TweenExtensions.Kill(_shieldTweener);
+        TweenExtensions.Complete(_shieldTweener);
         _shieldTweener = null;
       }
       // Only the first window fades the shield in. The window's own fade then waits ANIMATE_TIME

@@ -16,7 +16,7 @@ namespace ru.alvivex.multiplayer_cars.Utils
 		        Vector3.Dot(v1, v2)) * Mathf.Rad2Deg; 
 		}
 
-		public static void Multiply(Vector3 v1, float value)
+		public static void Multiply(ref Vector3 v1, float value)
 		{
 			v1.x *= value;
 			v1.y *= value;

@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
 using System.Linq;
 using ru.alvivex.multiplayer_cars.Managers.Shop;
 using ru.alvivex.multiplayer_cars.UI.Windows;
 using ru.alvivex.multiplayer_cars.UI.Windows.Shop;
+using ru.alvivex.multiplayer_cars.Utils.SimpleList;
 using Tests.Support;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -29,6 +31,12 @@ namespace Tests.Windows
 
             string[] rows = Rows(shop).Select(row => Text(row, "Name") + "|" + Text(row, "Amount") + "|" + Text(row, "Price")).ToArray();
             Assert.Equal(new[] { first, second }, rows);
+
+            // A new collection replaces the rows.
+            var list = Part(shop, "List").GetComponent<SimpleList>();
+            list.Data = new ArrayList { ((ArrayList)list.Data)[1] };
+            Host.Step();
+            Assert.Equal(second, Text(Assert.Single(Rows(shop)), "Name") + "|" + Text(Rows(shop)[0], "Amount") + "|" + Text(Rows(shop)[0], "Price"));
             AssertNoException();
         }
 

@@ -67,6 +67,8 @@ namespace Tests.Windows
             GameObject dialog = Manager.Ui.OpenWindow(typeof(DialogWindow));
             dialog.GetComponent<DialogWindow>().YesCallback = () => called++;
             Click(dialog, button);
+            // A second tap while the dialog fades out does nothing.
+            Click(dialog, button);
             Host.Run(1);
 
             Assert.Equal(calls, called);

@@ -327,9 +327,14 @@ namespace ru.alvivex.multiplayer_cars.UI.MainMenu
             }
         }
 
+        private void BaseUpdateExperience()
+        {
+            UpdateExperience(1f);
+        }
+
         public void StopUpdateExperience()
         {
-            GameManager.instance.Dynamic.God.UserDataChangedEvent.RemoveListener(BaseUpdateSoftMoney);
+            GameManager.instance.Dynamic.God.UserDataChangedEvent.RemoveListener(BaseUpdateExperience);
         }
 
         public void StartUpdateExperience(float updateTime = 1f)
@@ -338,7 +343,7 @@ namespace ru.alvivex.multiplayer_cars.UI.MainMenu
             GameObjectUtils.FindDescendentTransformByPath(gameObject.transform, "Experience.Button").GetComponent<Button>().onClick.AddListener(OpenExperienceWindow);
             _experienceTextField = GameObjectUtils.FindDescendentTransformByPath(gameObject.transform, "Experience.CountField").GetComponent<TextMeshProUGUI>();
             _levelTextField = GameObjectUtils.FindDescendentTransformByPath(gameObject.transform, "Experience.LevelField").GetComponent<TextMeshProUGUI>();
-            GameManager.instance.Dynamic.God.UserDataChangedEvent.AddListener(BaseUpdateSoftMoney);
+            GameManager.instance.Dynamic.God.UserDataChangedEvent.AddListener(BaseUpdateExperience);
             UpdateExperience(updateTime);
         }
 

@@ -68,9 +68,9 @@ namespace ru.alvivex.multiplayer_cars.UI.MainMenu
             var rigidBody = lockContainer.GetComponent<Rigidbody>();
             var forward = lockContainer.transform.up * 200;
             var offset = 0.75f;
-            // A random point within ±0.75 on each axis makes the lock tumble differently each
-            // time.
-            var forcePoint = new Vector3(UnityEngine.Random.Range(-offset, offset), UnityEngine.Random.Range(-offset, offset), UnityEngine.Random.Range(-offset, offset));
+            // A random point within ±0.75 of the lock on each axis makes the lock tumble
+            // differently each time.
+            var forcePoint = lockContainer.transform.position + new Vector3(UnityEngine.Random.Range(-offset, offset), UnityEngine.Random.Range(-offset, offset), UnityEngine.Random.Range(-offset, offset));
 
             rigidBody.AddForceAtPosition(forward, forcePoint, ForceMode.Impulse);
 

@@ -70,6 +70,11 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
         }
         private void OnYesButtonClick()
         {
+            // A second tap while the window fades out runs nothing.
+            if (Closing)
+            {
+                return;
+            }
             YesCallback?.Invoke();
 
             Close();

@@ -14,6 +14,7 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
     public class BaseWindow : MonoBehaviour
     {
         private Action _closeCallback = null;
+        protected bool Closing;
 
         public static GameObject GetPrefab()
         {
@@ -49,10 +50,15 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
 
         /// <summary>
         /// The close callback runs first, then subclass cleanup, then the UI manager is told this
-        /// window type has closed.
+        /// window type has closed. A window already fading out takes no second close.
         /// </summary>
         protected void Close()
         {
+            if (Closing)
+            {
+                return;
+            }
+            Closing = true;
             CloseCallback?.Invoke();
 
             Destroy();

@@ -33,12 +33,17 @@ namespace ru.alvivex.multiplayer_cars.Utils.SimpleList
 
     private void UpdateInternal()
     {
-      // A null Data adds no items.
+      // The items of the previous Data go; a null Data adds no new ones.
+      foreach (var item in _items) {
+        Destroy(item.gameObject);
+      }
+      _items.Clear();
       if (_data != null) {
         foreach(var dataItem in _data) {
           GameObject listItem = Instantiate(ListItemPrefab, this.gameObject.transform);
           SimpleListItem listItemScript = listItem.GetComponent<SimpleListItem>();
           listItemScript.SetData(dataItem);
+          _items.Add(listItemScript);
           listItem.gameObject.SetActive(true);
         }
       }

@@ -15,8 +15,7 @@ namespace ru.alvivex.multiplayer_cars.Data.Static.Chest
         public float PeriodForCollect;
 
         /// <summary>
-        /// These lists are filled only by Prepare, never cleared, so each deserialization appends
-        /// to them again.
+        /// These lists are filled anew by Prepare on each deserialization.
         /// </summary>
         private readonly List<ChestPartItem> _constantReward = new List<ChestPartItem>();
 
@@ -33,6 +32,8 @@ namespace ru.alvivex.multiplayer_cars.Data.Static.Chest
 
         private void Prepare()
         {
+            _constantReward.Clear();
+            _randomReward.Clear();
             // Items must be non-null when deserialization runs, or this loop throws.
             foreach (ChestPartItem item in Items)
             {
