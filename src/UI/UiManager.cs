@@ -35,8 +35,8 @@ namespace ru.alvivex.multiplayer_cars.UI
     public GameObject OpenWindow(GameObject window)
     {
       bool animateWithShield = false;
-      // Finishes a running shield fade first, so a closing fade's OnComplete cannot deactivate
-      // the shield after a new window has opened, and a faded-out shield is faded in again below.
+      // Finishes a running shield fade first, so a closing fade's OnComplete runs now and not
+      // after a new window has opened; the shield it turns off is faded in again below.
       if (_shieldTweener != null) {
         TweenExtensions.Complete(_shieldTweener);
         _shieldTweener = null;
