@@ -40,11 +40,11 @@ namespace ru.alvivex.multiplayer_cars.Utils.SimpleList
       _items.Clear();
       if (_data != null) {
         foreach(var dataItem in _data) {
-          GameObject listItem = Instantiate(ListItemPrefab, this.gameObject.transform);
+          GameObject listItem = Instantiate(ListItemPrefab, transform);
           SimpleListItem listItemScript = listItem.GetComponent<SimpleListItem>();
           listItemScript.SetData(dataItem);
           _items.Add(listItemScript);
-          listItem.gameObject.SetActive(true);
+          listItem.SetActive(true);
         }
       }
     }

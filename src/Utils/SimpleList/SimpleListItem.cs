@@ -16,13 +16,11 @@ namespace ru.alvivex.multiplayer_cars.Utils.SimpleList
         return;
       }
       Data = value;
-      {
-        if (!gameObject.GetActive()) {
-          gameObject.SetActive(true);
-        }
-
-        UpdateInternal();
+      if (!gameObject.GetActive()) {
+        gameObject.SetActive(true);
       }
+
+      UpdateInternal();
     }
 
     public virtual void UpdateInternal()
