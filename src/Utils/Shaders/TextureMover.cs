@@ -9,7 +9,7 @@ namespace ru.alvivex.multiplayer_cars.Utils.Shaders
 		public float OffsetYSpeed = 1;
 		Material _material;
 		float _lastTime;
-		Vector2 _tempVector;
+		Vector2 _offset;
 
 		void Awake()
 		{
@@ -17,7 +17,7 @@ namespace ru.alvivex.multiplayer_cars.Utils.Shaders
 			// this material.
 			_material = GetComponent<Renderer>().sharedMaterial;
 			_lastTime = Time.time;
-			_tempVector = _material.GetTextureOffset("_MainTex");
+			_offset = _material.GetTextureOffset("_MainTex");
 		}
 
 		void Update()
@@ -25,16 +25,16 @@ namespace ru.alvivex.multiplayer_cars.Utils.Shaders
 			var t = Time.time;
 			var delta = t - _lastTime;
 			_lastTime = t;
-			_tempVector.Set(_tempVector.x + delta * OffsetXSpeed, _tempVector.y + delta * OffsetYSpeed);
+			_offset.Set(_offset.x + delta * OffsetXSpeed, _offset.y + delta * OffsetYSpeed);
 			// Each axis wraps back to 0 once it reaches ±1. For example, from 0 at speed 1 this
 			// takes about one second.
-			if(_tempVector.x <= -1 || _tempVector.x >= 1) {
-				_tempVector.x = 0;
+			if(_offset.x <= -1 || _offset.x >= 1) {
+				_offset.x = 0;
 			}
-			if(_tempVector.y <= -1 || _tempVector.y >= 1) {
-				_tempVector.y = 0;
+			if(_offset.y <= -1 || _offset.y >= 1) {
+				_offset.y = 0;
 			}
-			_material.SetTextureOffset("_MainTex", _tempVector);
+			_material.SetTextureOffset("_MainTex", _offset);
 		}
 	}
 }
