@@ -33,7 +33,8 @@ namespace ru.alvivex.multiplayer_cars.Data.Static
         public string AllCarsChestIdent;
         public string BaseSpeedUpIdent;
         [Header("Car")]
-        public string FirstCarIdent;[Header("Battle")]
+        public string FirstCarIdent;
+        [Header("Battle")]
         public float CarDeathMedalCoef = 0.25f;
         public int CarDeathMedalMax = 10;
 
