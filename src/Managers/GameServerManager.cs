@@ -192,11 +192,11 @@ namespace ru.alvivex.multiplayer_cars.Managers
         IEnumerator ConnectToRoomInternal(string sceneName = null)
         {
             Debug.Log("Connect to room with name = " + sceneName);
-            uint tempTime = TimeUtils.EpochNow;
+            uint waitStartTime = TimeUtils.EpochNow;
             // Waits up to the timeout for the lobby, then falls back to offline mode.
             while (!OfflineMode && !PhotonNetwork.insideLobby)
             {
-                if (TimeUtils.EpochNow - tempTime > _enableOfflineModeAfter) {
+                if (TimeUtils.EpochNow - waitStartTime > _enableOfflineModeAfter) {
                     Debug.Log("Disconect from server after timeout");
                     Disconnect();
                     break;
@@ -225,12 +225,12 @@ namespace ru.alvivex.multiplayer_cars.Managers
             }
 
 
-            tempTime = TimeUtils.EpochNow;
+            waitStartTime = TimeUtils.EpochNow;
             // If no room is joined in time, the client switches offline and creates a local room
             // with the same scene choice.
             while (!PhotonNetwork.inRoom)
             {
-                if (TimeUtils.EpochNow - tempTime > _enableOfflineModeAfter)
+                if (TimeUtils.EpochNow - waitStartTime > _enableOfflineModeAfter)
                 {
                     Disconnect();
                     Debug.Log("Disconnect from server after timeout");
@@ -363,12 +363,12 @@ namespace ru.alvivex.multiplayer_cars.Managers
                     return;
                 }
 
-                GameObject o = Resources.Load<GameObject>(path);
-                if (o == null)
+                GameObject prefab = Resources.Load<GameObject>(path);
+                if (prefab == null)
                 {
                     return;
                 }
-                GameObject go = UnityEngine.Object.Instantiate(o, position, rotation) as GameObject;
+                GameObject go = UnityEngine.Object.Instantiate(prefab, position, rotation);
 
                 // The prefab's own view takes the ID; a second one would leave its scripts on a view without it.
                 PhotonView view = go.GetComponent<PhotonView>();
