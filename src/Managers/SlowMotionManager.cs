@@ -41,7 +41,7 @@ namespace ru.alvivex.multiplayer_cars.Managers
         {
             // Tweening to the scale already in effect is skipped; a tween still on its way to
             // another scale stops there.
-            if (FloatComparer.AreEqual(Time.timeScale, timeScale, 0.00001f))
+            if (FloatComparer.AreEqual(Time.timeScale, timeScale, FloatComparer.kEpsilon))
             {
                 _currentTween?.Kill();
                 return;

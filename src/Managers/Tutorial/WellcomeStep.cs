@@ -27,7 +27,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
 
 		private IEnumerator WaitForCarRotate()
 		{
-			while (FloatComparer.AreEqual(_godCarMoveableCar.Steer, 0f, 1e-05f))
+			while (FloatComparer.AreEqual(_godCarMoveableCar.Steer, 0f, FloatComparer.kEpsilon))
 			{
 				yield return new WaitForEndOfFrame();
 			}
