@@ -87,11 +87,11 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
                     _currentBotsCount = _expectedBotsCount;
                 }
 
-                int currentBotsCount = _expectedBotsCount;
-                int neededAmountOfUsers = GameManager.instance.Static.GameParams.MaxRoomPlayers;
+                int expectedBotsCount = _expectedBotsCount;
+                int maxRoomPlayers = GameManager.instance.Static.GameParams.MaxRoomPlayers;
                 // For example, with 8 maximum players, 3 users and 2 bots, 3 more bots are needed;
                 // a negative result adds none.
-                int neededAmountOfBots = neededAmountOfUsers - currentUsersCount - currentBotsCount;
+                int neededAmountOfBots = maxRoomPlayers - currentUsersCount - expectedBotsCount;
 
                 AddBots(neededAmountOfBots);
             }

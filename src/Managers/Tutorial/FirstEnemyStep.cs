@@ -31,13 +31,13 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
 
             // Setup indicator
             var fireButton = currentLevel.LevelInputManager.FireButton;
-            var indicatorOffsetRectTransform = fireButton.gameObject.transform.position;
-            var indicatorOffsetRect = fireButton.gameObject.GetComponent<RectTransform>().rect;
-            indicatorOffsetRectTransform.x += indicatorOffsetRect.xMin;
+            var indicatorPosition = fireButton.gameObject.transform.position;
+            var fireButtonRect = fireButton.gameObject.GetComponent<RectTransform>().rect;
+            indicatorPosition.x += fireButtonRect.xMin;
 
             var arrow = GameObjectUtils.FindDescendentTransformByPathOnRootTransform("TutorialArrow").gameObject;
             arrow.SetActive(true);
-            GameObjectUtils.FindDescendentTransform(arrow.transform, "Body").gameObject.transform.position = indicatorOffsetRectTransform;
+            GameObjectUtils.FindDescendentTransform(arrow.transform, "Body").gameObject.transform.position = indicatorPosition;
 
             // Wait for the first shot of GodCar
             _godCar = currentLevel.LevelCarsManager.GetGodCar();
