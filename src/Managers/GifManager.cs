@@ -37,7 +37,7 @@ namespace ru.alvivex.multiplayer_cars.Managers
             _currentRecorder.Record();
         }
 
-        public void StopGift()
+        public void StopGif()
         {
             _currentRecorder.Pause();
         }

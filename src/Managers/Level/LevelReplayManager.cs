@@ -80,7 +80,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 
 
 		private void CompleteReplay() {
-			SingletonBehaviour<GameManager>.instance.GifManager.StopGift();
+			SingletonBehaviour<GameManager>.instance.GifManager.StopGif();
 		}
 	}
 }
