@@ -113,7 +113,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 				string rank = (i + 1).ToString();
 				rank = "<b>" + rank + "</b>";
 				leaderboardText = leaderboardText +
-					rank + " " + userName + "  " + (data.Medals).ToString() + SingletonBehaviour<GameManager>.instance.Static.GameParams.GetMedalResourceData().Name + "\n";
+					rank + " " + userName + "  " + data.Medals.ToString() + SingletonBehaviour<GameManager>.instance.Static.GameParams.GetMedalResourceData().Name + "\n";
 			}
 
 			// Appends the player's row with its real rank, separated from the rows above and below
@@ -131,7 +131,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 						string rank = (i + 1).ToString();
 						rank = "<b>" + rank + "</b>";
 						leaderboardText = leaderboardText +
-							rank + " " + userName + "  " + (data.Medals).ToString() + SingletonBehaviour<GameManager>.instance.Static.GameParams.GetMedalResourceData().Name + "\n";
+							rank + " " + userName + "  " + data.Medals.ToString() + SingletonBehaviour<GameManager>.instance.Static.GameParams.GetMedalResourceData().Name + "\n";
 
 						if (i < cars.Count - 1) {
 							leaderboardText = leaderboardText + "---\n";

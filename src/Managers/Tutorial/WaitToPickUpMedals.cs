@@ -20,7 +20,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
                 medalSpawn.DOScale(new Vector3(2, 2, 2), 0.5f).SetLoops(-1, LoopType.Yoyo);
             }
             
-            _godCarCarData = SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.GetGodCar().gameObject.GetComponent<CarData>();
+            _godCarCarData = SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.GetGodCar().GetComponent<CarData>();
             _godCarCarData.MedalsCountChangedEvent += OnMedalsCountChange;
 
             _offscreenIndicator = GameObjectUtils.FindDescendentTransformByPathOnRootTransform("OffScreenIndicator").gameObject;
