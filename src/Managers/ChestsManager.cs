@@ -22,7 +22,7 @@ namespace ru.alvivex.multiplayer_cars.Managers
         /// </summary>
         public double GetChestRemainTime(ChestStaticData chest, UserData user)
         {
-            double chestLastUpdateTime = SingletonBehaviour<GameManager>.instance.Dynamic.Chests.GetChestLastUpdateTime(chest);
+            double chestLastUpdateTime = GameManager.instance.Dynamic.Chests.GetChestLastUpdateTime(chest);
             if (chestLastUpdateTime > 0) {
                 return Math.Max(0, chestLastUpdateTime + chest.PeriodForCollect - TimeUtils.EpochNow);
             }
@@ -56,11 +56,11 @@ namespace ru.alvivex.multiplayer_cars.Managers
                 {
                     user.RemoveItems(chest.Price);
                     user.AddItems(resultItems);
-                    SingletonBehaviour<GameManager>.instance.Dynamic.Chests.IncreaseChest(chest);
-                    SingletonBehaviour<GameManager>.instance.Analytics.SendEvent(new AnalyticsEvent("chests:" + chest.Ident + ":added"));
+                    GameManager.instance.Dynamic.Chests.IncreaseChest(chest);
+                    GameManager.instance.Analytics.SendEvent(new AnalyticsEvent("chests:" + chest.Ident + ":added"));
                 } else {
-                    SingletonBehaviour<GameManager>.instance.Analytics.SendEvent(new AnalyticsEvent("chests:" + chest.Ident + ":limit_reached"));
-                    SingletonBehaviour<GameManager>.instance.Ui.OpenWindow(typeof(WarningWindow)).GetComponent<BaseInfoWindow>().DescriptionText = I2.Loc.LocalizationManager.GetTranslation("Chests_maintence");
+                    GameManager.instance.Analytics.SendEvent(new AnalyticsEvent("chests:" + chest.Ident + ":limit_reached"));
+                    GameManager.instance.Ui.OpenWindow(typeof(WarningWindow)).GetComponent<BaseInfoWindow>().DescriptionText = I2.Loc.LocalizationManager.GetTranslation("Chests_maintence");
                 }
                 // Raised on both the success path and the limit-reached path, but not when the
                 // user cannot pay.
@@ -107,10 +107,10 @@ namespace ru.alvivex.multiplayer_cars.Managers
                 // past count before being read.
                 if (!chestPartItem.IsConstantWeight) {
                     if (expression.Parameters.ContainsKey("TRIES")) {
-                        expression.Parameters["TRIES"].Value = SingletonBehaviour<GameManager>.instance.Dynamic.Chests.GetChestTries(chest);
+                        expression.Parameters["TRIES"].Value = GameManager.instance.Dynamic.Chests.GetChestTries(chest);
                     }
                     if (expression.Parameters.ContainsKey("GOODS")) {
-                        expression.Parameters["GOODS"].Value = SingletonBehaviour<GameManager>.instance.Dynamic.Chests.GetChestPartCounts(chest, chestPartItem);
+                        expression.Parameters["GOODS"].Value = GameManager.instance.Dynamic.Chests.GetChestPartCounts(chest, chestPartItem);
                     }
                     // A part whose weight is exactly 1 goes into the "ones" pool, which replaces
                     // all other parts in the draw if it is non-empty.
@@ -151,7 +151,7 @@ namespace ru.alvivex.multiplayer_cars.Managers
                 }
                 if (randValue <= 0)
                 {
-                    SingletonBehaviour<GameManager>.instance.Dynamic.Chests.IncreaseChestPartCount(chest, chestPartItem);
+                    GameManager.instance.Dynamic.Chests.IncreaseChestPartCount(chest, chestPartItem);
                     Debug.Log("Выдано " + chest.Ident + " " + chestPartItem.Ident);
                     AddChestPartItemToResuts(result, chestPartItem);
                     break;
@@ -167,7 +167,7 @@ namespace ru.alvivex.multiplayer_cars.Managers
                     // skipped.
                     i--;
                     result.Remove(result_chest);
-                    ChestStaticData tempChest = SingletonBehaviour<GameManager>.instance.Static.GetChestByIdent(result_chest.Ident);
+                    ChestStaticData tempChest = GameManager.instance.Static.GetChestByIdent(result_chest.Ident);
                     int chest_times = result_chest.Amount;
                     while (chest_times-- > 0) {
                         List<UserItemData> sub_result = ExpandChest(tempChest, user);
@@ -191,11 +191,11 @@ namespace ru.alvivex.multiplayer_cars.Managers
                 {
                     return false;
                 }
-                if (SingletonBehaviour<GameManager>.instance.Static.GetCarByIdent(chestPartItem.Ident) == null) {
+                if (GameManager.instance.Static.GetCarByIdent(chestPartItem.Ident) == null) {
                     return false;
                 }
             } else if (chestPartItem.Type == ChestPartItemType.Chest) {
-                ChestStaticData chestStaticData = SingletonBehaviour<GameManager>.instance.Static.GetChestByIdent(chestPartItem.Ident);
+                ChestStaticData chestStaticData = GameManager.instance.Static.GetChestByIdent(chestPartItem.Ident);
                 foreach (var chestPartItemSub in chestStaticData.ConstantReward)
                 {
                     if (CanOpenChestPart(chestPartItemSub, user)) {

@@ -46,18 +46,18 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 		/// Sharing needs a captured replay and is offered only once per match.
 		/// </summary>
 		public bool CanIncreaseScoreByShare() {
-			return !IncreasedByShare && SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelReplayManager.HasReplay;
+			return !IncreasedByShare && GameManager.instance.CurrentLevel.LevelReplayManager.HasReplay;
 		}
 
 
 		public bool CanIncreaseScoreByAds() {
-			return !IncreasedByAds && SingletonBehaviour<GameManager>.instance.AdsManager.CanShowVideo();
+			return !IncreasedByAds && GameManager.instance.AdsManager.CanShowVideo();
 		}
 
 
 		public void IncreaseScoreByAds() {
-			SingletonBehaviour<GameManager>.instance.AdsManager.VideoShown.AddListener(OnAdsShown);
-			SingletonBehaviour<GameManager>.instance.AdsManager.ShowVideo();
+			GameManager.instance.AdsManager.VideoShown.AddListener(OnAdsShown);
+			GameManager.instance.AdsManager.ShowVideo();
 		}
 
 
@@ -65,16 +65,16 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 		/// Completion arrives through OnGifShared; the chest is granted there, not here.
 		/// </summary>
 		public void IncreaseScoreByShare() {
-			SingletonBehaviour<GameManager>.instance.GifManager.SaveAndShareGif();
-			SingletonBehaviour<GameManager>.instance.GifManager.OnGifSavedAndShared.AddListener(OnGifShared);
+			GameManager.instance.GifManager.SaveAndShareGif();
+			GameManager.instance.GifManager.OnGifSavedAndShared.AddListener(OnGifShared);
 		}
 
 
 		private void OnGifShared() {
-			SingletonBehaviour<GameManager>.instance.GifManager.OnGifSavedAndShared.RemoveListener(OnGifShared);
-			Data.Dynamic.User.UserData user = SingletonBehaviour<GameManager>.instance.Dynamic.God;
-			Data.Static.Chest.ChestStaticData data = SingletonBehaviour<GameManager>.instance.Static.GameParams.GetShareRewardChestData();
-			SingletonBehaviour<GameManager>.instance.ChestsManager.AddChestToUser(data, user);
+			GameManager.instance.GifManager.OnGifSavedAndShared.RemoveListener(OnGifShared);
+			Data.Dynamic.User.UserData user = GameManager.instance.Dynamic.God;
+			Data.Static.Chest.ChestStaticData data = GameManager.instance.Static.GameParams.GetShareRewardChestData();
+			GameManager.instance.ChestsManager.AddChestToUser(data, user);
 			IncreasedByShare = true;
 		}
 
@@ -84,10 +84,10 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 		/// the chest is added.
 		/// </summary>
 		private void OnAdsShown() {
-			SingletonBehaviour<GameManager>.instance.AdsManager.VideoShown.RemoveListener(OnAdsShown);
-			Data.Dynamic.User.UserData user = SingletonBehaviour<GameManager>.instance.Dynamic.God;
-			Data.Static.Chest.ChestStaticData data = SingletonBehaviour<GameManager>.instance.Static.GameParams.GetAdsRewardChestData();
-			SingletonBehaviour<GameManager>.instance.ChestsManager.AddChestToUser(data, user);
+			GameManager.instance.AdsManager.VideoShown.RemoveListener(OnAdsShown);
+			Data.Dynamic.User.UserData user = GameManager.instance.Dynamic.God;
+			Data.Static.Chest.ChestStaticData data = GameManager.instance.Static.GameParams.GetAdsRewardChestData();
+			GameManager.instance.ChestsManager.AddChestToUser(data, user);
 			IncreasedByAds = true;
 		}
 	}

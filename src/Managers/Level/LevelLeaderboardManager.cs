@@ -29,27 +29,27 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 		/// The room may already be connected before Start runs, so both orders are handled.
 		/// </summary>
 		private void Start() {
-			if (SingletonBehaviour<GameManager>.instance.GameServer.CurrentRoom != null) {
+			if (GameManager.instance.GameServer.CurrentRoom != null) {
 				OnRoomConnected();
 			} else {
-				SingletonBehaviour<GameManager>.instance.GameServer.RoomConnected.AddListener(OnRoomConnected);
+				GameManager.instance.GameServer.RoomConnected.AddListener(OnRoomConnected);
 			}
 
 			// The player's car and the first bot are added before this Start runs.
-			foreach (GameObject car in SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.GetAllCars()) {
+			foreach (GameObject car in GameManager.instance.CurrentLevel.LevelCarsManager.GetAllCars()) {
 				car.GetComponent<CarData>().MedalsCountChangedEvent += OnMedalsCountChanged;
 			}
-			SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.CarAddedEvent.AddListener(OnCarAdded);
-			SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.CarRemovedEvent.AddListener(OnCarRemoved);
+			GameManager.instance.CurrentLevel.LevelCarsManager.CarAddedEvent.AddListener(OnCarAdded);
+			GameManager.instance.CurrentLevel.LevelCarsManager.CarRemovedEvent.AddListener(OnCarRemoved);
 		}
 
 
 		private void OnDestroy() {
-			SingletonBehaviour<GameManager>.instance.GameServer.RoomConnected.RemoveListener(OnRoomConnected);
+			GameManager.instance.GameServer.RoomConnected.RemoveListener(OnRoomConnected);
 			// LevelManager may be gone first and have cleared CurrentLevel.
-			if (SingletonBehaviour<GameManager>.instance.CurrentLevel) {
-				SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.CarAddedEvent.RemoveListener(OnCarAdded);
-				SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.CarRemovedEvent.RemoveListener(OnCarRemoved);
+			if (GameManager.instance.CurrentLevel) {
+				GameManager.instance.CurrentLevel.LevelCarsManager.CarAddedEvent.RemoveListener(OnCarAdded);
+				GameManager.instance.CurrentLevel.LevelCarsManager.CarRemovedEvent.RemoveListener(OnCarRemoved);
 			}
 		}
 
@@ -87,7 +87,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 		/// Sorting reorders the shared car list held by LevelCarsManager.
 		/// </summary>
 		private void UpdateLeaderboard() {
-			List<GameObject> cars = SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.GetAllCars();
+			List<GameObject> cars = GameManager.instance.CurrentLevel.LevelCarsManager.GetAllCars();
 			cars.Sort(delegate (GameObject carA, GameObject carB) {
 				CarData dataA = carA.GetComponent<CarData>();
 				CarData dataB = carB.GetComponent<CarData>();
@@ -113,7 +113,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 				string rank = (i + 1).ToString();
 				rank = "<b>" + rank + "</b>";
 				leaderboardText = leaderboardText +
-					rank + " " + userName + "  " + data.Medals.ToString() + SingletonBehaviour<GameManager>.instance.Static.GameParams.GetMedalResourceData().Name + "\n";
+					rank + " " + userName + "  " + data.Medals.ToString() + GameManager.instance.Static.GameParams.GetMedalResourceData().Name + "\n";
 			}
 
 			// Appends the player's row with its real rank, separated from the rows above and below
@@ -131,7 +131,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 						string rank = (i + 1).ToString();
 						rank = "<b>" + rank + "</b>";
 						leaderboardText = leaderboardText +
-							rank + " " + userName + "  " + data.Medals.ToString() + SingletonBehaviour<GameManager>.instance.Static.GameParams.GetMedalResourceData().Name + "\n";
+							rank + " " + userName + "  " + data.Medals.ToString() + GameManager.instance.Static.GameParams.GetMedalResourceData().Name + "\n";
 
 						if (i < cars.Count - 1) {
 							leaderboardText = leaderboardText + "---\n";

@@ -32,7 +32,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 
 
 		private void Awake() {
-			SingletonBehaviour<GameManager>.instance.CurrentLevel = this;
+			GameManager.instance.CurrentLevel = this;
 		}
 
 
@@ -40,23 +40,23 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 		/// Starts at once if the room is already joined; otherwise waits for the connection.
 		/// </summary>
 		private void Start() {
-			if (SingletonBehaviour<GameManager>.instance.GameServer.CurrentRoom != null) {
+			if (GameManager.instance.GameServer.CurrentRoom != null) {
 				StartGame();
 			} else {
-				SingletonBehaviour<GameManager>.instance.GameServer.RoomConnected.AddListener(OnRoomConnected);
+				GameManager.instance.GameServer.RoomConnected.AddListener(OnRoomConnected);
 			}
 		}
 
 
 		private void OnDestroy() {
 			CancelInvoke();
-			SingletonBehaviour<GameManager>.instance.GameServer.RoomConnected.RemoveListener(OnRoomConnected);
-			SingletonBehaviour<GameManager>.instance.CurrentLevel = null;
+			GameManager.instance.GameServer.RoomConnected.RemoveListener(OnRoomConnected);
+			GameManager.instance.CurrentLevel = null;
 		}
 
 
 		private void OnRoomConnected() {
-			SingletonBehaviour<GameManager>.instance.GameServer.RoomConnected.RemoveListener(OnRoomConnected);
+			GameManager.instance.GameServer.RoomConnected.RemoveListener(OnRoomConnected);
 			StartGame();
 		}
 
@@ -66,13 +66,13 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 		/// type None, input and camera wired up.
 		/// </summary>
 		private void InstantiatePlayerCar() {
-			BaseCarStaticData baseCarData = SingletonBehaviour<GameManager>.instance.Static.BaseCar;
+			BaseCarStaticData baseCarData = GameManager.instance.Static.BaseCar;
 			Vector3 position = LevelCarSpawnsManager.GetRandomPosition();
 			Quaternion rotation = LevelCarSpawnsManager.GetRotation(position);
-			_userCar = SingletonBehaviour<GameManager>.instance.GameServer.Instantiate(baseCarData, position, rotation);
+			_userCar = GameManager.instance.GameServer.Instantiate(baseCarData, position, rotation);
 			_userCar.GetComponent<MoveableCar>().LevelInputManager = LevelInputManager;
-			_userCar.GetComponent<CarData>().UserName = SingletonBehaviour<GameManager>.instance.Dynamic.God.Name;
-			_userCar.GetComponent<CarData>().StaticIdent = SingletonBehaviour<GameManager>.instance.Dynamic.God.CurrentCarIdent;
+			_userCar.GetComponent<CarData>().UserName = GameManager.instance.Dynamic.God.Name;
+			_userCar.GetComponent<CarData>().StaticIdent = GameManager.instance.Dynamic.God.CurrentCarIdent;
 			_userCar.GetComponent<CarData>().IsGod = true;
 			_userCar.GetComponent<BattleCar>().OnWeaponChanged.AddListener(OnUserWeponChanged);
 			_userCar.GetComponent<BattleCar>().OnFire.AddListener(OnFireEvent);
@@ -112,7 +112,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 			if (!health.IsAlive && health.LastDamageBy) {
 				CarData otherCarData = health.LastDamageBy.GetComponent<CarData>();
 				if (otherCarData && otherCarData.IsGod) {
-					SingletonBehaviour<GameManager>.instance.Dynamic.God.Statistics.PlayersKilled++;
+					GameManager.instance.Dynamic.God.Statistics.PlayersKilled++;
 				}
 			}
 		}
@@ -130,9 +130,9 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 		/// sent after.
 		/// </summary>
 		private void StartGame() {
-			SingletonBehaviour<GameManager>.instance.Dynamic.God.Statistics.GamesStarted++;
+			GameManager.instance.Dynamic.God.Statistics.GamesStarted++;
 			InstantiatePlayerCar();
-			SingletonBehaviour<GameManager>.instance.Analytics.SendProgressionEvent(
+			GameManager.instance.Analytics.SendProgressionEvent(
 				new Managers.Analytics.AnalyticsProgressionEvent(
 					"game",
 					new System.Collections.Hashtable() {
@@ -150,12 +150,12 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 		private void FinishGame() {
 			ClearPlayerCar();
 			CarData carData = _userCar.GetComponent<CarData>();
-			SingletonBehaviour<GameManager>.instance.Dynamic.God.Statistics.GamesFinished++;
-			SingletonBehaviour<GameManager>.instance.Dynamic.God.SoftMoney += carData.Medals;
+			GameManager.instance.Dynamic.God.Statistics.GamesFinished++;
+			GameManager.instance.Dynamic.God.SoftMoney += carData.Medals;
 			_userCarScore = carData.Medals;
 			// The name string must match the method name exactly.
 			Invoke("ShowFinishGameWindow", 1.0f);
-			SingletonBehaviour<GameManager>.instance.Analytics.SendProgressionEvent(
+			GameManager.instance.Analytics.SendProgressionEvent(
 				new Managers.Analytics.AnalyticsProgressionEvent(
 					"game",
 					new System.Collections.Hashtable() {
@@ -168,7 +168,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 
 
 		private void ShowFinishGameWindow() {
-			SingletonBehaviour<GameManager>.instance.Ui.OpenWindow(typeof(FinishGameWindow));
+			GameManager.instance.Ui.OpenWindow(typeof(FinishGameWindow));
 		}
 
 

@@ -19,32 +19,32 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 
 
 		private void Start() {
-			if (SingletonBehaviour<GameManager>.instance.GameServer.CurrentRoom != null) {
+			if (GameManager.instance.GameServer.CurrentRoom != null) {
 				StartGame();
 			} else {
-				SingletonBehaviour<GameManager>.instance.GameServer.RoomConnected.AddListener(OnRoomConnected);
+				GameManager.instance.GameServer.RoomConnected.AddListener(OnRoomConnected);
 			}
 		}
 
 
 		private void OnDestroy() {
 			// LevelManager may be gone first and have cleared CurrentLevel.
-			if (SingletonBehaviour<GameManager>.instance.CurrentLevel) {
-				SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.CarRemovedEvent.RemoveListener(OnCarRemoved);
+			if (GameManager.instance.CurrentLevel) {
+				GameManager.instance.CurrentLevel.LevelCarsManager.CarRemovedEvent.RemoveListener(OnCarRemoved);
 			}
-			SingletonBehaviour<GameManager>.instance.GameServer.RoomConnected.RemoveListener(OnRoomConnected);
+			GameManager.instance.GameServer.RoomConnected.RemoveListener(OnRoomConnected);
 		}
 
 
 		private void OnRoomConnected() {
-			SingletonBehaviour<GameManager>.instance.GameServer.RoomConnected.RemoveListener(OnRoomConnected);
+			GameManager.instance.GameServer.RoomConnected.RemoveListener(OnRoomConnected);
 			StartGame();
 		}
 
 
 		private void StartGame() {
-			SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.CarRemovedEvent.AddListener(OnCarRemoved);
-			SingletonBehaviour<GameManager>.instance.GifManager.StartGif();
+			GameManager.instance.CurrentLevel.LevelCarsManager.CarRemovedEvent.AddListener(OnCarRemoved);
+			GameManager.instance.GifManager.StartGif();
 		}
 
 
@@ -80,7 +80,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Level
 
 
 		private void CompleteReplay() {
-			SingletonBehaviour<GameManager>.instance.GifManager.StopGif();
+			GameManager.instance.GifManager.StopGif();
 		}
 	}
 }

@@ -29,7 +29,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Shop
             _purchase = gameObject.AddComponent<MobileIAPManager>();
             // Only chests whose first price entry is of type Social are registered as store
             // products; chests with an empty Price list are skipped.
-            List<ChestStaticData> chestsStaticData = SingletonBehaviour<GameManager>.instance.Static.ChestsStatic.ToList().FindAll(data => data.Price.Count > 0 && data.Price[0].Type == ChestPartItemType.Social);
+            List<ChestStaticData> chestsStaticData = GameManager.instance.Static.ChestsStatic.ToList().FindAll(data => data.Price.Count > 0 && data.Price[0].Type == ChestPartItemType.Social);
             _purchase.Init(chestsStaticData);
             // Listeners are attached after Init, so a result raised during Init itself would not
             // reach these handlers.
@@ -41,24 +41,24 @@ namespace ru.alvivex.multiplayer_cars.Managers.Shop
         {
             // A blocking window is opened before the purchase starts, and both result handlers
             // close it again.
-            SingletonBehaviour<GameManager>.instance.Ui.OpenWindow(typeof(BlockWindow)).GetComponent<BlockWindow>().DescriptionText=
+            GameManager.instance.Ui.OpenWindow(typeof(BlockWindow)).GetComponent<BlockWindow>().DescriptionText=
                 LocalizationManager.GetTranslation("Purchase_process");
 
             _purchase.Buy(product);
-            SingletonBehaviour<GameManager>.instance.Analytics.SendEvent(new AnalyticsEvent("shop:buy:" + product.Ident + ":started"));
+            GameManager.instance.Analytics.SendEvent(new AnalyticsEvent("shop:buy:" + product.Ident + ":started"));
         }
 
         private void BuyComplete(ChestStaticData product)
         {
             // The chest is granted before any window changes, so a later failure in the message
             // code does not lose the reward.
-            SingletonBehaviour<GameManager>.instance.ChestsManager.AddChestToUser(product, SingletonBehaviour<GameManager>.instance.Dynamic.God);
-            SingletonBehaviour<GameManager>.instance.Ui.CloseWindow(typeof(BlockWindow));
-            GameObject inappWindow = SingletonBehaviour<GameManager>.instance.Ui.OpenWindow(typeof(WarningWindow));
+            GameManager.instance.ChestsManager.AddChestToUser(product, GameManager.instance.Dynamic.God);
+            GameManager.instance.Ui.CloseWindow(typeof(BlockWindow));
+            GameObject inappWindow = GameManager.instance.Ui.OpenWindow(typeof(WarningWindow));
             // First() throws if the chest has no constant reward, so every purchasable chest needs
             // at least one item with weight formula "0".
             ChestPartItem reward = product.ConstantReward.First();
-            ResourceStaticData resource = SingletonBehaviour<GameManager>.instance.Static.GetResourceByIdent(reward.Ident);
+            ResourceStaticData resource = GameManager.instance.Static.GetResourceByIdent(reward.Ident);
                 
 
             // For example, a reward of 100 coins becomes "100" followed by the resource name, with
@@ -66,28 +66,28 @@ namespace ru.alvivex.multiplayer_cars.Managers.Shop
             string message = LocalizationManager.GetTranslation("Purchase_completed").Replace("%reward%",reward.StringAmount+resource.Name);
             inappWindow.GetComponent<BaseInfoWindow>().DescriptionText = message;
 
-            SingletonBehaviour<GameManager>.instance.Analytics.SendEvent(new AnalyticsEvent("shop:buy:" + product.Ident + ":completed"));
+            GameManager.instance.Analytics.SendEvent(new AnalyticsEvent("shop:buy:" + product.Ident + ":completed"));
         }
 
         private void BuyFail(ChestStaticData product, string reason)
         {
-            SingletonBehaviour<GameManager>.instance.Ui.CloseWindow(typeof(BlockWindow));
+            GameManager.instance.Ui.CloseWindow(typeof(BlockWindow));
             string message = LocalizationManager.GetTranslation("Purchase_failed");
             // The raw failure reason is appended only in development builds.
             if (Debug.isDebugBuild)
             {
                 message += " " + reason;
             }
-            GameObject inappWindow = SingletonBehaviour<GameManager>.instance.Ui.OpenWindow(typeof(WarningWindow));
+            GameObject inappWindow = GameManager.instance.Ui.OpenWindow(typeof(WarningWindow));
             inappWindow.GetComponent<BaseInfoWindow>().DescriptionText = message;
 
-            SingletonBehaviour<GameManager>.instance.Analytics.SendEvent(new AnalyticsEvent("shop:buy:" + product.Ident + ":failed"));
+            GameManager.instance.Analytics.SendEvent(new AnalyticsEvent("shop:buy:" + product.Ident + ":failed"));
         }
 
         private void TestPurchase()
         {
             // Buys the "coins_big" chest directly, without the block window or analytics.
-            ChestStaticData product = SingletonBehaviour<GameManager>.instance.Static.GetChestByIdent("coins_big");
+            ChestStaticData product = GameManager.instance.Static.GetChestByIdent("coins_big");
             _purchase.Buy(product);
         }
 

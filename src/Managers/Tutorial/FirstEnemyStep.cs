@@ -15,7 +15,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
         public override void Start()
         {
             // Spawn bot
-            var currentLevel = SingletonBehaviour<GameManager>.instance.CurrentLevel;
+            var currentLevel = GameManager.instance.CurrentLevel;
             currentLevel.LevelBotsManager.AddBot();
 
             // Setup bot settings
@@ -46,7 +46,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
             _godCarBattleCar.OnFire.AddListener(OnFire);
             
             // Analytics
-            SingletonBehaviour<GameManager>.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:FirstEnemy:started"));
+            GameManager.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:FirstEnemy:started"));
         }
 
         private void OnFire()
@@ -56,23 +56,23 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
             
             // Setup camera
             // Give only BotCar to camera
-            SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCameraManager.addTarget(_botCar);
-            SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCameraManager.IncreaseFieldOfView(-2f);
+            GameManager.instance.CurrentLevel.LevelCameraManager.addTarget(_botCar);
+            GameManager.instance.CurrentLevel.LevelCameraManager.IncreaseFieldOfView(-2f);
             
             // Analytics
-            SingletonBehaviour<GameManager>.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:FirstEnemy:fire"));
+            GameManager.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:FirstEnemy:fire"));
         }
 
         private void OnBotCarDeath()
         {
             // Setup camera
             // Give again only GodCar to camera CameraTargetGroup
-            SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCameraManager.IncreaseFieldOfView(2f);
-            SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCameraManager.addTarget(_godCar);
+            GameManager.instance.CurrentLevel.LevelCameraManager.IncreaseFieldOfView(2f);
+            GameManager.instance.CurrentLevel.LevelCameraManager.addTarget(_godCar);
             _botCarHealth.OnDeath.RemoveListener(OnBotCarDeath);
             
             // Analytics
-            SingletonBehaviour<GameManager>.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:FirstEnemy:completed"));
+            GameManager.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:FirstEnemy:completed"));
             
             Stop();
         }

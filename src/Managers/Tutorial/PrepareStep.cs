@@ -12,19 +12,19 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
         public override void Start()
         {
             // Analytics
-            SingletonBehaviour<GameManager>.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:Prepare:started"));
+            GameManager.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:Prepare:started"));
 
             // Enable/disable objects as needed for this game mode
-            SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelBotsManager.enabled = false;
+            GameManager.instance.CurrentLevel.LevelBotsManager.enabled = false;
 
             var weaponBoxSpawn = GameObjectUtils.FindDescendentTransformByPathOnRootTransform("WeaponBoxSpawn").gameObject;
             weaponBoxSpawn.SetActive(false);
             weaponBoxSpawn.GetComponent<NetworkSpawnableObject>().RecreateDelay = -1;
 
             var weaponBox = GameObjectUtils.FindDescendentTransform(weaponBoxSpawn.transform, "WeaponBox(Clone)").gameObject;
-            weaponBox.GetComponent<WeaponBox>().SetCustomWeapon(SingletonBehaviour<GameManager>.instance.Static.GetWeaponByIdent("TutorialGun"));
+            weaponBox.GetComponent<WeaponBox>().SetCustomWeapon(GameManager.instance.Static.GetWeaponByIdent("TutorialGun"));
             
-            var godCar = SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.GetGodCar();
+            var godCar = GameManager.instance.CurrentLevel.LevelCarsManager.GetGodCar();
 
             var offScreenIndicator = GameObjectUtils.FindDescendentTransformByPathOnRootTransform("OffScreenIndicator").gameObject;
             offScreenIndicator.SetActive(false);
@@ -34,7 +34,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
             tutorialArrow.SetActive(false);
 
             // Analytics
-            SingletonBehaviour<GameManager>.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:Prepare:completed"));
+            GameManager.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:Prepare:completed"));
 
             base.Stop();
         }

@@ -9,26 +9,26 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
 	{
 		public override void Start()
 		{
-			SingletonBehaviour<GameManager>.instance.SlowMotion.EnableSlowMotion(1f);
+			GameManager.instance.SlowMotion.EnableSlowMotion(1f);
 
-			var window = SingletonBehaviour<GameManager>.instance.Ui.OpenWindow(typeof(WarningWindow)).GetComponent<WarningWindow>();
+			var window = GameManager.instance.Ui.OpenWindow(typeof(WarningWindow)).GetComponent<WarningWindow>();
 			window.DescriptionText = LocalizationManager.GetTranslation("Tutorial/Finish");
 			window.CloseCallback += Stop;
 
 			// Analytics
-			SingletonBehaviour<GameManager>.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:ShowFinishWindow:started"));
+			GameManager.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:ShowFinishWindow:started"));
 		}
 
 		public override void Stop()
 		{
-			SingletonBehaviour<GameManager>.instance.SlowMotion.DisableSlowMotion();
+			GameManager.instance.SlowMotion.DisableSlowMotion();
 
 			// Analytics
-			SingletonBehaviour<GameManager>.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:ShowFinishWindow:completed"));
+			GameManager.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:ShowFinishWindow:completed"));
 
-            SingletonBehaviour<GameManager>.instance.Analytics.SendTutorialCompleted();
+            GameManager.instance.Analytics.SendTutorialCompleted();
 
-            SingletonBehaviour<GameManager>.instance.Analytics.SendProgressionEvent(new AnalyticsProgressionEvent("game", new System.Collections.Hashtable {
+            GameManager.instance.Analytics.SendProgressionEvent(new AnalyticsProgressionEvent("game", new System.Collections.Hashtable {
                 { AnalyticsEventParamName.ProgressionType, GameAnalyticsSDK.GAProgressionStatus.Complete },
                 { AnalyticsEventParamName.Score, 1 }
             }));

@@ -28,13 +28,13 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
 			_offscreenIndicator.SetActive(true);
 
 
-			var godCar = SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.GetGodCar();
+			var godCar = GameManager.instance.CurrentLevel.LevelCarsManager.GetGodCar();
 
 			_godCarBattleCar = godCar.GetComponent<BattleCar>();
 			_godCarBattleCar.OnWeaponChanged.AddListener(OnWeaponPickUp);
 
 			// Analytics
-			SingletonBehaviour<GameManager>.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:ShowWeaponBox:started"));
+			GameManager.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:ShowWeaponBox:started"));
 		}
 
 		private void OnWeaponPickUp(WeaponStaticData newWeaponStaticData)
@@ -43,7 +43,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
 			_godCarBattleCar.OnWeaponChanged.RemoveListener(OnWeaponPickUp);
 
 			// Analytics
-			SingletonBehaviour<GameManager>.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:ShowWeaponBox:completed"));
+			GameManager.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:ShowWeaponBox:completed"));
 
 			Stop();
 		}

@@ -7,7 +7,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
 	{
 		public override void Start()
 		{
-			SingletonBehaviour<GameManager>.instance.SlowMotion.EnableSlowMotion(1f);
+			GameManager.instance.SlowMotion.EnableSlowMotion(1f);
 			Stop();
 		}
 	}

@@ -15,7 +15,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
 
         public override void Start()
         {
-            SingletonBehaviour<CoroutineManager>.instance.StartCoroutine(Wait());
+            CoroutineManager.instance.StartCoroutine(Wait());
         }
 
         private IEnumerator Wait()

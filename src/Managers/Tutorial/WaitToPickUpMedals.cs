@@ -20,7 +20,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
                 medalSpawn.DOScale(new Vector3(2, 2, 2), 0.5f).SetLoops(-1, LoopType.Yoyo);
             }
             
-            _godCarCarData = SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.GetGodCar().GetComponent<CarData>();
+            _godCarCarData = GameManager.instance.CurrentLevel.LevelCarsManager.GetGodCar().GetComponent<CarData>();
             _godCarCarData.MedalsCountChangedEvent += OnMedalsCountChange;
 
             _offscreenIndicator = GameObjectUtils.FindDescendentTransformByPathOnRootTransform("OffScreenIndicator").gameObject;
@@ -28,7 +28,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
             OnMedalsCountChange(_godCarCarData.Medals);
             
             // Analytics
-            SingletonBehaviour<GameManager>.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:WaitToPickup:started"));
+            GameManager.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:WaitToPickup:started"));
         }
 
         private void OnMedalsCountChange(int medals)
@@ -40,7 +40,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
                 return;
             }
 
-            SingletonBehaviour<CoroutineManager>.instance.StartCoroutine(UpdateTarget());
+            CoroutineManager.instance.StartCoroutine(UpdateTarget());
         }
 
         private IEnumerator UpdateTarget()
@@ -64,7 +64,7 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
             _offscreenIndicator.SetActive(false);
             
             // Analytics
-            SingletonBehaviour<GameManager>.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:WaitToPickup:completed"));
+            GameManager.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:WaitToPickup:completed"));
             
             base.Stop();
         }

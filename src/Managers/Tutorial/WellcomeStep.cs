@@ -14,15 +14,15 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
 
 		public override void Start()
 		{
-			SingletonBehaviour<GameManager>.instance.SlowMotion.FullStop(3f);
+			GameManager.instance.SlowMotion.FullStop(3f);
 			
-			_godCar = SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarsManager.GetGodCar();
+			_godCar = GameManager.instance.CurrentLevel.LevelCarsManager.GetGodCar();
 			_godCarMoveableCar = _godCar.GetComponent<MoveableCar>();
 
-			SingletonBehaviour<CoroutineManager>.instance.StartCoroutine(WaitForCarRotate());
+			CoroutineManager.instance.StartCoroutine(WaitForCarRotate());
 
 			// Analytics
-			SingletonBehaviour<GameManager>.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:WellcomeStep:started"));
+			GameManager.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:WellcomeStep:started"));
 		}
 
 		private IEnumerator WaitForCarRotate()
@@ -32,13 +32,13 @@ namespace ru.alvivex.multiplayer_cars.Managers.Tutorial
 				yield return new WaitForEndOfFrame();
 			}
 
-			SingletonBehaviour<GameManager>.instance.SlowMotion.DisableSlowMotion();
+			GameManager.instance.SlowMotion.DisableSlowMotion();
 
 			// Allow new step
 			Stop();
 
 			// Analytics
-			SingletonBehaviour<GameManager>.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:WellcomeStep:completed"));
+			GameManager.instance.Analytics.SendEvent(new AnalyticsEvent("tutorial:step:WellcomeStep:completed"));
             
 			yield return null;
 		}
