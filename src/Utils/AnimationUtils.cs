@@ -31,7 +31,7 @@ namespace ru.alvivex.multiplayer_cars.Utils
 
         public static void WaitForAnimationComplete(Animation animation, Action action)
         {
-            SingletonBehaviour<CoroutineManager>.instance.StartCoroutine(WaitForAnimationCompleteInternal(animation, action));
+            CoroutineManager.instance.StartCoroutine(WaitForAnimationCompleteInternal(animation, action));
         }
 
         private static IEnumerator WaitForAnimationCompleteInternal(Animation animation, Action action)
@@ -43,7 +43,7 @@ namespace ru.alvivex.multiplayer_cars.Utils
         
         public static void WaitForAnimationCompleteWithOffset(Animation animation, Action action, float offset = 0f)
         {
-            SingletonBehaviour<CoroutineManager>.instance.StartCoroutine(WaitForAnimationCompleteWithOffsetInternal(animation, action, offset));
+            CoroutineManager.instance.StartCoroutine(WaitForAnimationCompleteWithOffsetInternal(animation, action, offset));
         }
 
         private static IEnumerator WaitForAnimationCompleteWithOffsetInternal(Animation animation, Action action, float offset = 0f)

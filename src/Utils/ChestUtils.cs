@@ -10,7 +10,7 @@ namespace ru.alvivex.multiplayer_cars.Utils
         public static string GetFirstItemDescription(this ChestStaticData chest)
         {
             ChestPartItem item = chest.ConstantReward.First();
-            var resource = SingletonBehaviour<GameManager>.instance.Static.GetResourceByIdent(item.Ident);
+            var resource = GameManager.instance.Static.GetResourceByIdent(item.Ident);
             return item.StringAmount + resource.Name;
         }
     }

@@ -52,47 +52,47 @@ namespace ru.alvivex.multiplayer_cars.Data.Static
 
         public ChestStaticData GetAdsRewardChestData()
         {
-            return SingletonBehaviour<GameManager>.instance.Static.GetChestByIdent(AdsRewardChestIdent);
+            return GameManager.instance.Static.GetChestByIdent(AdsRewardChestIdent);
         }
 
         public ChestStaticData GetShareRewardChestData()
         {
-            return SingletonBehaviour<GameManager>.instance.Static.GetChestByIdent(ShareRewardChestIdent);
+            return GameManager.instance.Static.GetChestByIdent(ShareRewardChestIdent);
         }
 
         public ResourceStaticData GetMedalResourceData()
         {
-            return SingletonBehaviour<GameManager>.instance.Static.GetResourceByIdent(MedalResourceIdent);
+            return GameManager.instance.Static.GetResourceByIdent(MedalResourceIdent);
         }
 
         public ResourceStaticData GetSoftResourceData()
         {
-            return SingletonBehaviour<GameManager>.instance.Static.GetResourceByIdent(SoftResourceIdent);
+            return GameManager.instance.Static.GetResourceByIdent(SoftResourceIdent);
         }
 
         public ResourceStaticData GetHardResourceData()
         {
-            return SingletonBehaviour<GameManager>.instance.Static.GetResourceByIdent(HardResourceIdent);
+            return GameManager.instance.Static.GetResourceByIdent(HardResourceIdent);
         }
 
         public ResourceStaticData GetExperienceResourceData()
         {
-            return SingletonBehaviour<GameManager>.instance.Static.GetResourceByIdent(ExperienceResourceIdent);
+            return GameManager.instance.Static.GetResourceByIdent(ExperienceResourceIdent);
         }
 
         public ChestStaticData GetRetentionChestData()
         {
-            return SingletonBehaviour<GameManager>.instance.Static.GetChestByIdent(RetentionChestIdent);
+            return GameManager.instance.Static.GetChestByIdent(RetentionChestIdent);
         }
 
         public ChestStaticData GetAllCarsChestData()
         {
-            return SingletonBehaviour<GameManager>.instance.Static.GetChestByIdent(AllCarsChestIdent);
+            return GameManager.instance.Static.GetChestByIdent(AllCarsChestIdent);
         }
 
         public WeaponStaticData GetBaseSpeedUpData()
         {
-            return SingletonBehaviour<GameManager>.instance.Static.GetWeaponByIdent(BaseSpeedUpIdent);
+            return GameManager.instance.Static.GetWeaponByIdent(BaseSpeedUpIdent);
         }
 
         /// <summary>

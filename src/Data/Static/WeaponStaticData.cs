@@ -25,7 +25,7 @@ namespace ru.alvivex.multiplayer_cars.Data.Static
         /// <summary>
         /// Looked up on every access; returns null for an unknown ident.
         /// </summary>
-        public BulletStaticData BulletStaticData => SingletonBehaviour<GameManager>.instance.Static.GetBulletByIdent(BulletIdent);
+        public BulletStaticData BulletStaticData => GameManager.instance.Static.GetBulletByIdent(BulletIdent);
 
         protected override string GetPrefabSubFolderName()
         {

@@ -48,19 +48,19 @@ namespace ru.alvivex.multiplayer_cars.Data.Dynamic.User
             }
         }
 
-        public CarStaticData CurrentCar => SingletonBehaviour<GameManager>.instance.Static.GetCarByIdent(_currentCarIdent);
+        public CarStaticData CurrentCar => GameManager.instance.Static.GetCarByIdent(_currentCarIdent);
 
         public int SoftMoney
         {
-            get { return GetItemAmount(ChestPartItemType.Resource, SingletonBehaviour<GameManager>.instance.Static.GameParams.SoftResourceIdent); }
-            set { AddItemAmount(ChestPartItemType.Resource, SingletonBehaviour<GameManager>.instance.Static.GameParams.SoftResourceIdent, value - SoftMoney); }
+            get { return GetItemAmount(ChestPartItemType.Resource, GameManager.instance.Static.GameParams.SoftResourceIdent); }
+            set { AddItemAmount(ChestPartItemType.Resource, GameManager.instance.Static.GameParams.SoftResourceIdent, value - SoftMoney); }
         }
 
-        public int HardMoney => GetItemAmount(ChestPartItemType.Resource, SingletonBehaviour<GameManager>.instance.Static.GameParams.HardResourceIdent);
+        public int HardMoney => GetItemAmount(ChestPartItemType.Resource, GameManager.instance.Static.GameParams.HardResourceIdent);
 
-        public int Experience => GetItemAmount(ChestPartItemType.Resource, SingletonBehaviour<GameManager>.instance.Static.GameParams.ExperienceResourceIdent);
+        public int Experience => GetItemAmount(ChestPartItemType.Resource, GameManager.instance.Static.GameParams.ExperienceResourceIdent);
 
-        public int Level => SingletonBehaviour<GameManager>.instance.Static.GameParams.GetLevelByExperience(Experience);
+        public int Level => GameManager.instance.Static.GameParams.GetLevelByExperience(Experience);
 
         public bool HasItem(ChestPartItemType type, string ident)
         {
