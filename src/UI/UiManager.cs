@@ -109,12 +109,12 @@ namespace ru.alvivex.multiplayer_cars.UI
       // and a Canvas.
       CanvasGroup canvasGroup = GameObjectUtils.FindDescendentTransformByPath(window.transform, "Canvas").GetComponent<CanvasGroup>();
       canvasGroup.alpha = startAlpha;
-      Tweener twinner = window.GetComponentInChildren<CanvasGroup>().DOFade(endAlpha, ANIMATE_TIME)
+      Tweener tweener = window.GetComponentInChildren<CanvasGroup>().DOFade(endAlpha, ANIMATE_TIME)
           .SetDelay(delay);
       if(onComplete != null) {
-        twinner.OnComplete(() => onComplete());
+        tweener.OnComplete(() => onComplete());
       }
-      return twinner;
+      return tweener;
     }
 
     private void SetDepth(GameObject window, int newDepth)

@@ -29,10 +29,10 @@ namespace ru.alvivex.multiplayer_cars.UI.MainMenu
 
         public void AddCoins(int count, Action onStart, Action<int> onUpdate, Action onComplete)
         {
-            float startDelay = 0.01f;
-            float endDelay = 0.4f;
+            float minDelay = 0.01f;
+            float maxDelay = 0.4f;
 
-            StartCoroutine(CreateCoins( count, startDelay, endDelay, onStart, onUpdate, onComplete ));
+            StartCoroutine(CreateCoins( count, minDelay, maxDelay, onStart, onUpdate, onComplete ));
         }
 
 
@@ -47,9 +47,9 @@ namespace ru.alvivex.multiplayer_cars.UI.MainMenu
             });
 
             float delayBetweenCoins = 0.01f;
-            float timecoins = 0.5f;
+            float flightTime = 0.5f;
             // Coins wait 1 s before the first one takes off.
-            StartCoroutine(FlyCoins(1, delayBetweenCoins, timecoins, onStart, onComplete));
+            StartCoroutine(FlyCoins(1, delayBetweenCoins, flightTime, onStart, onComplete));
         }
 
         IEnumerator FlyCoins(float delay, float delayBetween, float time, Action<float> onStart, Action onComplete)

@@ -20,16 +20,16 @@ namespace ru.alvivex.multiplayer_cars.UI.MainMenu
             var punchTime = 0.25f;
             var delay = 0.5f;
 
-            var normality = DOTween.Sequence();
+            var sequence = DOTween.Sequence();
             
             // Negative shake strength with 15 vibrations over 2.5 s.
-            normality.Append(carContainer.transform.DOShakeScale(appearTime, -0.3f, 15, 45f, true).SetEase(Ease.InBounce));
-            normality.Append(carContainer.transform.DOPunchScale(Vector3.one * 0.5f, punchTime, 10, 1).SetEase(Ease.InBounce).SetDelay(delay));
+            sequence.Append(carContainer.transform.DOShakeScale(appearTime, -0.3f, 15, 45f, true).SetEase(Ease.InBounce));
+            sequence.Append(carContainer.transform.DOPunchScale(Vector3.one * 0.5f, punchTime, 10, 1).SetEase(Ease.InBounce).SetDelay(delay));
             // The spin is a separate tween so it can overlap the end of the punch: it starts at
             // 2.5 + 0.5 + 0.25 - 0.15 = 3.1 s and turns three full times over 5 s.
             carContainer.transform.DORotate(new Vector3(0, 360 * 3, 0), 5, RotateMode.LocalAxisAdd).SetDelay(appearTime + delay + punchTime - 0.15f).SetEase(Ease.OutCubic);
-            normality.Play();
-            normality.OnComplete(OnComplete);
+            sequence.Play();
+            sequence.OnComplete(OnComplete);
 
             // Starts the lock animation at 2.6 s, just after the 2.5 s shake.
             Invoke("PlayUnlock", 2.6f);
@@ -66,13 +66,13 @@ namespace ru.alvivex.multiplayer_cars.UI.MainMenu
             var carContainer = GameObjectUtils.FindDescendentTransformByPath(transform, "CarContainer").gameObject;
 
             var rigidBody = lockContainer.GetComponent<Rigidbody>();
-            var forward = lockContainer.transform.up * 200;
+            var impulse = lockContainer.transform.up * 200;
             var offset = 0.75f;
             // A random point within ±0.75 of the lock on each axis makes the lock tumble
             // differently each time.
             var forcePoint = lockContainer.transform.position + new Vector3(UnityEngine.Random.Range(-offset, offset), UnityEngine.Random.Range(-offset, offset), UnityEngine.Random.Range(-offset, offset));
 
-            rigidBody.AddForceAtPosition(forward, forcePoint, ForceMode.Impulse);
+            rigidBody.AddForceAtPosition(impulse, forcePoint, ForceMode.Impulse);
 
             // Only alpha is cleared, keeping the lock colour set in ShowLock; renderer.material
             // gives each renderer its own material instance.
