@@ -190,11 +190,11 @@ namespace ru.alvivex.multiplayer_cars.UI.MainMenu
             // animation is to play. In the second case the lock is shown first so Play can remove
             // it.
             bool isLocked = !GameManager.instance.Dynamic.God.HasItem(ChestPartItemType.Car,
-                                carStaticData.Ident) | showUnlock;
+                                carStaticData.Ident) || showUnlock;
 
             var carContainer = GameObjectUtils
                 .FindDescendentTransformByPath(carContainerCopy.transform, "CarContainer").gameObject;
-            var carObject = Instantiate(carStaticData.Prefab, carContainer.transform);
+            Instantiate(carStaticData.Prefab, carContainer.transform);
             _currentCar = carStaticData;
             _currentCarContainer = carContainerCopy;
 
@@ -233,13 +233,13 @@ namespace ru.alvivex.multiplayer_cars.UI.MainMenu
             }
         }
 
-        void moveCarContainer(GameObject carContainer, int index)
+        void moveCarContainer(GameObject carContainer, int offset)
         {
             var targetPosition = _currentCarPosition;
-            if (index == -1)
+            if (offset == -1)
             {
                 targetPosition = _prevCarPosition;
-            } else if (index == 1)
+            } else if (offset == 1)
             {
                 targetPosition = _nextCarPosition;
             }
@@ -247,7 +247,7 @@ namespace ru.alvivex.multiplayer_cars.UI.MainMenu
             // Takes one second. Containers that move to a side slot are destroyed on arrival, and
             // only the centre one is kept.
             var tween = carContainer.transform.DOMove(targetPosition, 1);
-            if (index != 0)
+            if (offset != 0)
             {
                 tween.OnComplete(() => Destroy(carContainer));
             }
