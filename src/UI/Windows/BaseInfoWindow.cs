@@ -51,20 +51,20 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
         }
         protected override void Init()
         {
-            var yesButton = GameObjectUtils.FindDescendentTransform(this.gameObject.transform, "YesButton");
+            var yesButton = GameObjectUtils.FindDescendentTransform(gameObject.transform, "YesButton");
             if (yesButton != null)
             {
                 yesButton.GetComponent<Button>().onClick.AddListener(OnYesButtonClick);
             }
 
-            var noButton = GameObjectUtils.FindDescendentTransform(this.gameObject.transform, "NoButton");
+            var noButton = GameObjectUtils.FindDescendentTransform(gameObject.transform, "NoButton");
             if (noButton != null)
             {
                 noButton.GetComponent<Button>().onClick.AddListener(OnNoButtonClick);
             }
 
             // Unlike the buttons, a Description child is required; without it this line throws.
-            _description = GameObjectUtils.FindDescendentTransform(this.gameObject.transform, "Description").GetComponent<TextMeshProUGUI>();
+            _description = GameObjectUtils.FindDescendentTransform(gameObject.transform, "Description").GetComponent<TextMeshProUGUI>();
 
             UpdateDescription();
         }

@@ -36,7 +36,7 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
 
             var closeButtonTransform = GameObjectUtils.FindDescendentTransform(gameObject.transform, "CloseButton");
 
-            if ((bool)closeButtonTransform)
+            if (closeButtonTransform)
             {
                 closeButtonTransform.GetComponent<Button>().onClick.AddListener(() =>
                 {

@@ -22,7 +22,7 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows.Shop
 
         protected override void Init()
         {
-            List<ChestStaticData> chests = SingletonBehaviour<GameManager>.instance.Static.ChestsStatic.ToList().FindAll((ChestStaticData data) =>
+            List<ChestStaticData> chests = SingletonBehaviour<GameManager>.instance.Static.ChestsStatic.ToList().FindAll((data) =>
             {
                 // Price is checked for being non-empty, but ConstantReward is indexed directly, so
                 // every chest must have at least one constant reward.
