@@ -30,18 +30,18 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
         {
             // Score and medal name are joined with no separator, so any spacing has to come from
             // the resource name itself.
-            var result = $"{SingletonBehaviour<GameManager>.instance.CurrentLevel.GetUserCarScore()}{SingletonBehaviour<GameManager>.instance.Static.GameParams.GetMedalResourceData().Name}";
+            var result = $"{GameManager.instance.CurrentLevel.GetUserCarScore()}{GameManager.instance.Static.GameParams.GetMedalResourceData().Name}";
             GameObjectUtils.FindDescendentTransform(gameObject.transform, "GameScoreText").GetComponent<TMPro.TextMeshProUGUI>().text = result;
 
             // A panel is only wired to its button when the offer is available at open time; a
             // hidden panel gets no click listener.
-            InitScorePanel(IncreaseScore, SingletonBehaviour<GameManager>.instance.Static.GameParams.GetAdsRewardChestData(), OnIncreaseScoreButtonClick, 
-                SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelIncreaseScoreManager.CanIncreaseScoreByAds());
-            InitScorePanel(ShareReplay, SingletonBehaviour<GameManager>.instance.Static.GameParams.GetShareRewardChestData(), OnShareReplayButtonClick, 
-                SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelIncreaseScoreManager.CanIncreaseScoreByShare());
+            InitScorePanel(IncreaseScore, GameManager.instance.Static.GameParams.GetAdsRewardChestData(), OnIncreaseScoreButtonClick, 
+                GameManager.instance.CurrentLevel.LevelIncreaseScoreManager.CanIncreaseScoreByAds());
+            InitScorePanel(ShareReplay, GameManager.instance.Static.GameParams.GetShareRewardChestData(), OnShareReplayButtonClick, 
+                GameManager.instance.CurrentLevel.LevelIncreaseScoreManager.CanIncreaseScoreByShare());
 
             var replayImage = GameObjectUtils.FindDescendentTransform(gameObject.transform, "ReplayImage").GetComponent<GifImage>();
-            replayImage.Frames = SingletonBehaviour<GameManager>.instance.GifManager.LastGifFrames;
+            replayImage.Frames = GameManager.instance.GifManager.LastGifFrames;
             // Playback speed is set here and not taken from the recorded frames.
             replayImage.FramesPerSecond = 15;
 
@@ -62,8 +62,8 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
         /// </summary>
         protected override void Destroy()
         {
-            SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelIncreaseScoreManager.ScoreIncreasedEvent.RemoveListener(OnScoreIncreasedByShare);
-            SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelIncreaseScoreManager.ScoreIncreasedEvent.RemoveListener(OnScoreIncreasedByAds);
+            GameManager.instance.CurrentLevel.LevelIncreaseScoreManager.ScoreIncreasedEvent.RemoveListener(OnScoreIncreasedByShare);
+            GameManager.instance.CurrentLevel.LevelIncreaseScoreManager.ScoreIncreasedEvent.RemoveListener(OnScoreIncreasedByAds);
         }
 
         /// <summary>
@@ -102,12 +102,12 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
 
         private void UpdateNextScorePanel()
         {
-            UserData userData = SingletonBehaviour<GameManager>.instance.Dynamic.God;
-            ChestStaticData chest = SingletonBehaviour<GameManager>.instance.Static.GameParams.GetAllCarsChestData();
-            var needed = SingletonBehaviour<GameManager>.instance.ChestsManager.NeedToOpenChest(chest, userData);
+            UserData userData = GameManager.instance.Dynamic.God;
+            ChestStaticData chest = GameManager.instance.Static.GameParams.GetAllCarsChestData();
+            var needed = GameManager.instance.ChestsManager.NeedToOpenChest(chest, userData);
 
             // Shows the first missing amount for the all-cars chest, or 0 when nothing is missing.
-            string result = $"{(needed.Count > 0 ? needed[0].Amount : 0)}{SingletonBehaviour<GameManager>.instance.Static.GameParams.GetMedalResourceData().Name}";
+            string result = $"{(needed.Count > 0 ? needed[0].Amount : 0)}{GameManager.instance.Static.GameParams.GetMedalResourceData().Name}";
             GameObjectUtils.FindDescendentTransform(gameObject.transform, "NextCarScoreText").GetComponent<TMPro.TextMeshProUGUI>().text = result;
         }
 
@@ -118,15 +118,15 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
         /// </summary>
         private void UpdateMainMenuPanel()
         {
-            UserData userData = SingletonBehaviour<GameManager>.instance.Dynamic.God;
-            ChestStaticData allCarsChest = SingletonBehaviour<GameManager>.instance.Static.GameParams.GetAllCarsChestData();
-            ChestStaticData retentionChest = SingletonBehaviour<GameManager>.instance.Static.GameParams.GetRetentionChestData();
+            UserData userData = GameManager.instance.Dynamic.God;
+            ChestStaticData allCarsChest = GameManager.instance.Static.GameParams.GetAllCarsChestData();
+            ChestStaticData retentionChest = GameManager.instance.Static.GameParams.GetRetentionChestData();
 
             // Even when it can be afforded, the all-cars chest is offered only while the player
             // has fewer cars than exist in total.
-            bool canOpenAllCarsShopChest = SingletonBehaviour<GameManager>.instance.ChestsManager.CanOpenChest(allCarsChest, userData) &&
-                userData.GetCarsCount() < SingletonBehaviour<GameManager>.instance.Static.CarsStatic.Length;
-            bool canOpenRetentionChest = SingletonBehaviour<GameManager>.instance.ChestsManager.CanOpenChest(retentionChest, userData);
+            bool canOpenAllCarsShopChest = GameManager.instance.ChestsManager.CanOpenChest(allCarsChest, userData) &&
+                userData.GetCarsCount() < GameManager.instance.Static.CarsStatic.Length;
+            bool canOpenRetentionChest = GameManager.instance.ChestsManager.CanOpenChest(retentionChest, userData);
 
             GameObjectUtils.FindDescendentTransform(gameObject.transform, "AllCarsChestButton").gameObject.SetActive(false);
             GameObjectUtils.FindDescendentTransform(gameObject.transform, "RetentionChestButton").gameObject.SetActive(false);
@@ -157,18 +157,18 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
         {
             // The listener is added before the request, so an event raised during
             // IncreaseScoreByShare is still caught.
-            SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelIncreaseScoreManager.ScoreIncreasedEvent.AddListener(OnScoreIncreasedByShare);
-            SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelIncreaseScoreManager.IncreaseScoreByShare();
+            GameManager.instance.CurrentLevel.LevelIncreaseScoreManager.ScoreIncreasedEvent.AddListener(OnScoreIncreasedByShare);
+            GameManager.instance.CurrentLevel.LevelIncreaseScoreManager.IncreaseScoreByShare();
         }
 
         private void UpdateIncreaseScorePanel()
         {
-            UpdateScorePanel(IncreaseScore, SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelIncreaseScoreManager.CanIncreaseScoreByAds());
+            UpdateScorePanel(IncreaseScore, GameManager.instance.CurrentLevel.LevelIncreaseScoreManager.CanIncreaseScoreByAds());
         }
 
         private void UpdateShareReplayPanel()
         {
-            UpdateScorePanel(ShareReplay, SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelIncreaseScoreManager.CanIncreaseScoreByShare());
+            UpdateScorePanel(ShareReplay, GameManager.instance.CurrentLevel.LevelIncreaseScoreManager.CanIncreaseScoreByShare());
         }
 
         private void OnMainMenuButtonClick()
@@ -177,10 +177,10 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
 
             // When an interstitial can be shown, leaving waits for its shown event. Otherwise it
             // happens at once.
-            if(SingletonBehaviour<GameManager>.instance.AdsManager.CanShowInterstitial())
+            if(GameManager.instance.AdsManager.CanShowInterstitial())
             {
-                SingletonBehaviour<GameManager>.instance.AdsManager.InterstitialShown.AddListener(CloseAndExitGame);
-                SingletonBehaviour<GameManager>.instance.AdsManager.ShowInterstitial();
+                GameManager.instance.AdsManager.InterstitialShown.AddListener(CloseAndExitGame);
+                GameManager.instance.AdsManager.ShowInterstitial();
             } else
             {
                 ExitGame();
@@ -190,7 +190,7 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
         private void CloseAndExitGame()
         {
             // Removed first so later interstitials do not trigger this exit again.
-            SingletonBehaviour<GameManager>.instance.AdsManager.InterstitialShown.RemoveListener(CloseAndExitGame);
+            GameManager.instance.AdsManager.InterstitialShown.RemoveListener(CloseAndExitGame);
             // Exit runs after a short delay instead of inside the ad event callback; it is called
             // by name, so renaming ExitGame breaks this call without a compile error.
             Invoke("ExitGame", 0.01f);
@@ -198,7 +198,7 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
 
         private void ExitGame()
         {
-            SingletonBehaviour<GameManager>.instance.Scenes.ExitGame();
+            GameManager.instance.Scenes.ExitGame();
             Close();
         }
 
@@ -206,10 +206,10 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
         {
             ClickSound();
 
-            if(SingletonBehaviour<GameManager>.instance.AdsManager.CanShowInterstitial())
+            if(GameManager.instance.AdsManager.CanShowInterstitial())
             {
-                SingletonBehaviour<GameManager>.instance.AdsManager.InterstitialShown.AddListener(CloseAndRestartGame);
-                SingletonBehaviour<GameManager>.instance.AdsManager.ShowInterstitial();
+                GameManager.instance.AdsManager.InterstitialShown.AddListener(CloseAndRestartGame);
+                GameManager.instance.AdsManager.ShowInterstitial();
             } else
             {
                 RestartGame();
@@ -218,7 +218,7 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
 
         private void CloseAndRestartGame()
         {
-            SingletonBehaviour<GameManager>.instance.AdsManager.InterstitialShown.RemoveListener(CloseAndRestartGame);
+            GameManager.instance.AdsManager.InterstitialShown.RemoveListener(CloseAndRestartGame);
             // Called by name like the exit above; renaming RestartGame breaks this call without a
             // compile error.
             Invoke("RestartGame", 0.01f);
@@ -226,7 +226,7 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
 
         private void RestartGame()
         {
-            SingletonBehaviour<GameManager>.instance.Scenes.RestartGame(null);
+            GameManager.instance.Scenes.RestartGame(null);
             Close();
         }
 
@@ -235,16 +235,16 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
             ClickSound();
             // Marks the chest to be shown once the main menu loads, since this window closes on
             // leaving the level.
-            SingletonBehaviour<GameManager>.instance.Dynamic.Temp.ShowAllCarsChestOnMainMenu = true;
-            SingletonBehaviour<GameManager>.instance.Scenes.ExitGame();
+            GameManager.instance.Dynamic.Temp.ShowAllCarsChestOnMainMenu = true;
+            GameManager.instance.Scenes.ExitGame();
             Close();
         }
 
         private void OnRetentionChestButtonClick()
         {
             ClickSound();
-            SingletonBehaviour<GameManager>.instance.Dynamic.Temp.ShowRetentionChestOnMainMenu = true;
-            SingletonBehaviour<GameManager>.instance.Scenes.ExitGame();
+            GameManager.instance.Dynamic.Temp.ShowRetentionChestOnMainMenu = true;
+            GameManager.instance.Scenes.ExitGame();
             Close();
         }
 
@@ -252,20 +252,20 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
         {
             ClickSound();
             // Subscribed before the request so a reward raised during the call is not missed.
-            SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelIncreaseScoreManager.ScoreIncreasedEvent.AddListener(OnScoreIncreasedByAds);
-            SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelIncreaseScoreManager.IncreaseScoreByAds();
+            GameManager.instance.CurrentLevel.LevelIncreaseScoreManager.ScoreIncreasedEvent.AddListener(OnScoreIncreasedByAds);
+            GameManager.instance.CurrentLevel.LevelIncreaseScoreManager.IncreaseScoreByAds();
         }
 
         private void OnScoreIncreasedByAds()
         {
             // One-shot handler: it unsubscribes itself so each click causes one panel update.
-            SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelIncreaseScoreManager.ScoreIncreasedEvent.RemoveListener(OnScoreIncreasedByAds);
+            GameManager.instance.CurrentLevel.LevelIncreaseScoreManager.ScoreIncreasedEvent.RemoveListener(OnScoreIncreasedByAds);
             UpdateIncreaseScorePanel();
         }
 
         private void OnScoreIncreasedByShare()
         {
-            SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelIncreaseScoreManager.ScoreIncreasedEvent.RemoveListener(OnScoreIncreasedByShare);
+            GameManager.instance.CurrentLevel.LevelIncreaseScoreManager.ScoreIncreasedEvent.RemoveListener(OnScoreIncreasedByShare);
             UpdateShareReplayPanel();
         }
     }

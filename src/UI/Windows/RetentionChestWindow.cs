@@ -20,7 +20,7 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows
             GameObjectUtils.FindDescendentTransform(gameObject.transform, "OpenChestButton").GetComponent<Button>().onClick.AddListener(() =>
             {
                 // Only the scene change happens here; the window does not close itself.
-                SingletonBehaviour<GameManager>.instance.Scenes.StartRandomGame();
+                GameManager.instance.Scenes.StartRandomGame();
             });
         }
     }

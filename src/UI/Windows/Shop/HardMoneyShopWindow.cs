@@ -22,11 +22,11 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows.Shop
 
         protected override void Init()
         {
-            List<ChestStaticData> chests = SingletonBehaviour<GameManager>.instance.Static.ChestsStatic.ToList().FindAll((data) =>
+            List<ChestStaticData> chests = GameManager.instance.Static.ChestsStatic.ToList().FindAll((data) =>
             {
                 // Price is checked for being non-empty, but ConstantReward is indexed directly, so
                 // every chest must have at least one constant reward.
-                return data.Price.Count > 0 && data.Price[0].Type == ChestPartItemType.Social && data.ConstantReward[0].Ident == SingletonBehaviour<GameManager>.instance.Static.GameParams.HardResourceIdent;
+                return data.Price.Count > 0 && data.Price[0].Type == ChestPartItemType.Social && data.ConstantReward[0].Ident == GameManager.instance.Static.GameParams.HardResourceIdent;
             });
             var list = GameObjectUtils.FindDescendentTransformByPath(gameObject.transform, "List").GetComponent<SimpleList>();
             // Setting Data hands the filtered chests to the list, which builds its own item views.

@@ -21,11 +21,11 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows.Shop
 
         protected override void Init()
         {
-            List<ChestStaticData> chests = SingletonBehaviour<GameManager>.instance.Static.ChestsStatic.ToList().FindAll((data) =>
+            List<ChestStaticData> chests = GameManager.instance.Static.ChestsStatic.ToList().FindAll((data) =>
             {
                 // ConstantReward[0] is read without a count check, so a chest with no constant
                 // reward breaks this filter.
-                return data.Price.Count > 0 && data.Price[0].Type == ChestPartItemType.Social && data.ConstantReward[0].Ident == SingletonBehaviour<GameManager>.instance.Static.GameParams.SoftResourceIdent;
+                return data.Price.Count > 0 && data.Price[0].Type == ChestPartItemType.Social && data.ConstantReward[0].Ident == GameManager.instance.Static.GameParams.SoftResourceIdent;
             });
             var list = GameObjectUtils.FindDescendentTransformByPath(gameObject.transform, "List").GetComponent<SimpleList>();
             list.Data = new ArrayList(chests);

@@ -43,7 +43,7 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows.Shop
             GameObjectUtils.FindDescendentTransformByPath(gameObject.transform, "Amount").GetComponent<TextMeshProUGUI>().SetText(amountDesc);
             // The price string comes from the shop manager rather than from the chest data, so it
             // can differ from the configured price.
-            string priceDesc = SingletonBehaviour<GameManager>.instance.ShopManager.GetProductStringPrice(data);
+            string priceDesc = GameManager.instance.ShopManager.GetProductStringPrice(data);
             GameObjectUtils.FindDescendentTransformByPath(gameObject.transform, "Price").GetComponent<TextMeshProUGUI>().text = priceDesc;
             GameObjectUtils.FindDescendentTransformByPath(gameObject.transform, "Icon").GetComponent<Image>().sprite = data.Icon;
         }
@@ -56,7 +56,7 @@ namespace ru.alvivex.multiplayer_cars.UI.Windows.Shop
             if (data == null)
                 return;
 
-            SingletonBehaviour<GameManager>.instance.ShopManager.Buy(data);
+            GameManager.instance.ShopManager.Buy(data);
         }
     }
 }
