@@ -21,19 +21,19 @@ namespace ru.alvivex.multiplayer_cars.Level.Bullets
             _renderer = GetComponentInChildren<Renderer>();
         }
 
-        private bool CanDamage(GameObject gameObject)
+        private bool CanDamage(GameObject target)
         {
-            return Owner != gameObject;
+            return Owner != target;
         }
 
-        protected bool Damage(GameObject gameObject)
+        protected bool Damage(GameObject target)
         {
-            if (CanDamage(gameObject))
+            if (CanDamage(target))
             {
-                var health = gameObject.GetComponent<Health>();
+                var health = target.GetComponent<Health>();
                 if (health)
                 {
-                    health.Damage(BulletStaticData.Damage, !gameObject.GetComponent<PhotonView>().isMine, Owner);
+                    health.Damage(BulletStaticData.Damage, !target.GetComponent<PhotonView>().isMine, Owner);
                 }
                 return true;
             }
