@@ -103,11 +103,11 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars {
                         UpdateCurrentState(BotState.FindStar, _tempColliders[Random.Range(0, lootCount)].gameObject);
                     else
                     {
-                        var weaponCount = Physics.OverlapSphereNonAlloc(transform.position, _enemySeekDistance, _tempColliders, Layers.onlyIncluding(new[] { 9, 10 }));
+                        var enemyCount = Physics.OverlapSphereNonAlloc(transform.position, _enemySeekDistance, _tempColliders, Layers.onlyIncluding(new[] { (int)Data.Static.Layers.Cars, 10 }));
                         GameObject foundedEnemy = null;
-                        if (weaponCount > 0)
+                        if (enemyCount > 0)
                         {
-                            for (int i = 0; i < weaponCount; i++)
+                            for (int i = 0; i < enemyCount; i++)
                             {
                                 var collider = _tempColliders[i];
                                 if (collider.transform.parent)
@@ -117,10 +117,10 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars {
                                     {
                                         // The car's root is taken as the parent of the body's
                                         // transform. Hits on the bot's own car are skipped.
-                                        var gObj = rigidBody.transform.parent.gameObject;
-                                        if (gObj != gameObject)
+                                        var car = rigidBody.transform.parent.gameObject;
+                                        if (car != gameObject)
                                         {
-                                            foundedEnemy = gObj;
+                                            foundedEnemy = car;
                                             break;
                                         }
                                     }
@@ -144,10 +144,10 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars {
                         {
                             // Layer 12 is searched only when no star or enemy is nearby. If
                             // nothing is found, the state stays Default with no target.
-                            var armCount = Physics.OverlapSphereNonAlloc(transform.position, _seekDistance, _tempColliders, Layers.onlyIncluding(new[] { 12 }));
-                            if (armCount > 0)
+                            var weaponBoxCount = Physics.OverlapSphereNonAlloc(transform.position, _seekDistance, _tempColliders, Layers.onlyIncluding(new[] { 12 }));
+                            if (weaponBoxCount > 0)
                             {
-                                UpdateCurrentState(BotState.FindWeapon, _tempColliders[Random.Range(0, armCount)].gameObject);
+                                UpdateCurrentState(BotState.FindWeapon, _tempColliders[Random.Range(0, weaponBoxCount)].gameObject);
                             }
                         }
                     }

@@ -17,7 +17,7 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars
         public Color Color = Color.white;
         private Material _baseMaterial;
         private Material _colorMaterial;
-        private int _layer;
+        private int _layerMask;
         private List<Tweener> _tweens = new List<Tweener>();
         private Dictionary<Renderer, Material> _baseMaterials = new Dictionary<Renderer, Material>();
 
@@ -25,7 +25,7 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars
         {
             _health = gameObject.GetComponent<Health>();
             _health.OnDamaged.AddListener(OnDamaged);
-            _layer = Utils.Layers.onlyIncluding(9, 10);
+            _layerMask = Utils.Layers.onlyIncluding((int)Data.Static.Layers.Cars, 10);
         }
 
         public void Init()
@@ -59,7 +59,7 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars
         private bool checkRenderer(Renderer renderer)
         {
             var layer = renderer.gameObject.layer;
-            return layer == 9 || layer == 10;
+            return layer == (int)Data.Static.Layers.Cars || layer == 10;
         }
 
         private void OnDamaged(int deltaHealth)

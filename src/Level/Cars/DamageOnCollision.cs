@@ -19,7 +19,7 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars
         private ColliderProxy _colliderProxy;
         private Rigidbody _rigidbody;
         private RigidBodyVelocityHelper _rigidbodyVelocityHelper;
-        private Collision _lastCollider;
+        private Collision _lastCollision;
         private float _nextDamageTime;
 
         private void Awake()
@@ -45,19 +45,19 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars
             // than once per client.
             if (_photonView.isMine && collision.gameObject.CompareTag("Car"))
             {
-                _lastCollider = collision;
+                _lastCollision = collision;
                 // The colliding rigidbody sits one level below the other car's root, so its parent
                 // is recorded as the damage source.
                 var otherGameObject = collision.rigidbody.transform.parent.gameObject;
-                var otherRigidbody =
+                var otherVelocityHelper =
                     collision.rigidbody.gameObject.GetComponent<RigidBodyVelocityHelper>();
                 // Uses the velocity stored before this contact, because the physics step has
                 // already changed the current one.
                 var energy =
-                    PhysicsUtils.KineticEnergy(collision.rigidbody, otherRigidbody.PrevVelocity);
+                    PhysicsUtils.KineticEnergy(collision.rigidbody, otherVelocityHelper.PrevVelocity);
                 // Both conditions must hold: under 30 degrees between relative velocity and the
                 // first contact normal, and at least MinKineticEnergy (default 1000).
-                if (Vector3.Angle(_lastCollider.relativeVelocity, _lastCollider.contacts[0].normal) < 30
+                if (Vector3.Angle(_lastCollision.relativeVelocity, _lastCollision.contacts[0].normal) < 30
                     && energy >= MinKineticEnergy)
                 {
                     MakeDamage(otherGameObject);
@@ -92,10 +92,10 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars
         /// </summary>
         private void OnDrawGizmos()
         {
-            if (_lastCollider != null)
+            if (_lastCollision != null)
             {
-                DrawArrow.ForGizmo(_lastCollider.contacts[0].point, _lastCollider.relativeVelocity, Color.black);
-                DrawArrow.ForGizmo(_lastCollider.contacts[0].point, _lastCollider.contacts[0].normal * 10, Color.cyan);
+                DrawArrow.ForGizmo(_lastCollision.contacts[0].point, _lastCollision.relativeVelocity, Color.black);
+                DrawArrow.ForGizmo(_lastCollision.contacts[0].point, _lastCollision.contacts[0].normal * 10, Color.cyan);
                 DrawArrow.ForGizmo(gameObject.transform.position, _rigidbody.velocity, Color.blue);
                 DrawArrow.ForGizmo(gameObject.transform.position, _rigidbodyVelocityHelper.PrevVelocity, Color.green);
             }

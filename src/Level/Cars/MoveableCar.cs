@@ -145,10 +145,10 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars
             Steer = 
                 MathUtils.LinearInterpolate(Steer, 0.0f, SteerTarget * maxSteer, SteerSpeed, fixedDeltaTime);
             
-            var velocity = _rigidbody.velocity.magnitude;
+            var speed = _rigidbody.velocity.magnitude;
             // Turning on the spot fades with speed. With MaxSpeedToRotate 2 it is full at 0, half
             // at 1, and gone at 2 or above.
-            var rotateMod = 1f - Mathf.Min(velocity / MaxSpeedToRotate, 1.0f);
+            var rotateMod = 1f - Mathf.Min(speed / MaxSpeedToRotate, 1.0f);
             // The eased value is scaled by maxRotate and used as yaw degrees per step.
             Rotate = 
                 MathUtils.LinearInterpolate(Rotate, 0.0f, SteerTarget * rotateMod, RotateSpeed, fixedDeltaTime);
