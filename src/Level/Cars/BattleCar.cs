@@ -52,8 +52,7 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars {
 
             foreach (WeaponPosition weaponPosition in System.Enum.GetValues(typeof(WeaponPosition)))
             {
-                var transform = gameObject.transform.FindDescendentTransformByPath(weaponPosition.ToString());
-                _weaponPositions[weaponPosition] = transform;
+                _weaponPositions[weaponPosition] = gameObject.transform.FindDescendentTransformByPath(weaponPosition.ToString());
             }
         }
 

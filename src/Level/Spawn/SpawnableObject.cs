@@ -24,8 +24,7 @@ namespace ru.alvivex.multiplayer_cars.Level.Spawn {
 
         protected bool _interactiveOnVisible = true;
 
-        protected GameObject
-            Instance;
+        protected GameObject Instance;
         private GameObject _trash;
         private Renderer _renderer;
         private Rigidbody _rigidbody;
@@ -89,7 +88,7 @@ namespace ru.alvivex.multiplayer_cars.Level.Spawn {
                 // Non-short-circuit OR: the instance reacts when it is not limited to visible use,
                 // or when the game params allow an effect for its renderer. An unseen prop with
                 // _interactiveOnVisible set stays intact.
-                if ((!_interactiveOnVisible | canShowEffect))
+                if (!_interactiveOnVisible | canShowEffect)
                 {
                     // Position and rotation are read before the instance is deactivated so the
                     // debris and explosion appear where it stood.
