@@ -60,7 +60,7 @@ namespace ru.alvivex.multiplayer_cars.Level.Cars {
             _battleCar = gameObject.GetComponent<BattleCar>();
             _tempPath = new NavMeshPath();
             // The buffer has room for several colliders per player's car, the bot's own among them.
-            _tempColliders = new Collider[SingletonBehaviour<GameManager>.instance.Static.GameParams.MaxRoomPlayers * 16];
+            _tempColliders = new Collider[GameManager.instance.Static.GameParams.MaxRoomPlayers * 16];
 
             UpdateCurrentState(BotState.Default, null);
         }

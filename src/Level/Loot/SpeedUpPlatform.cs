@@ -13,7 +13,7 @@ namespace ru.alvivex.multiplayer_cars.Level.Loot {
             var battleCar = byGameObject.GetComponentInParent<BattleCar>();
             if (battleCar)
             {
-                battleCar.AddWeapon(SingletonBehaviour<GameManager>.instance.Static.GameParams.GetBaseSpeedUpData());
+                battleCar.AddWeapon(GameManager.instance.Static.GameParams.GetBaseSpeedUpData());
                 return true;
             }
             return false;

@@ -22,7 +22,7 @@ namespace ru.alvivex.multiplayer_cars.Level.Loot {
             {
                 // The random choice is made at loot time, so every pickup of an unset box can give
                 // a different weapon.
-                battleCar.AddWeapon(_customWeapon ?? SingletonBehaviour<GameManager>.instance.Static.GetRandomWearableWeapon());
+                battleCar.AddWeapon(_customWeapon ?? GameManager.instance.Static.GetRandomWearableWeapon());
                 return true;
             }
             return false;

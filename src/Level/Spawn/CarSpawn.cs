@@ -15,14 +15,14 @@ namespace ru.alvivex.multiplayer_cars.Level.Spawn
 		/// </summary>
 		void OnEnable()
 		{
-			if (SingletonBehaviour<GameManager>.instance.CurrentLevel)
-				SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarSpawnsManager.Add(gameObject);
+			if (GameManager.instance.CurrentLevel)
+				GameManager.instance.CurrentLevel.LevelCarSpawnsManager.Add(gameObject);
 		}
 
 		void OnDisable()
 		{
-			if (SingletonBehaviour<GameManager>.instance.CurrentLevel)
-				SingletonBehaviour<GameManager>.instance.CurrentLevel.LevelCarSpawnsManager.Remove(gameObject);
+			if (GameManager.instance.CurrentLevel)
+				GameManager.instance.CurrentLevel.LevelCarSpawnsManager.Remove(gameObject);
 		}
 
 		void OnDrawGizmos()

@@ -83,7 +83,7 @@ namespace ru.alvivex.multiplayer_cars.Level.Spawn {
         private void CollideInstanceInternal() {
             if (Instance != null && Instance.activeInHierarchy)
             {
-                var canShowEffect = SingletonBehaviour<GameManager>.instance.Static.GameParams.CanShowEffect(_renderer);
+                var canShowEffect = GameManager.instance.Static.GameParams.CanShowEffect(_renderer);
 
                 // Non-short-circuit OR: the instance reacts when it is not limited to visible use,
                 // or when the game params allow an effect for its renderer. An unseen prop with
